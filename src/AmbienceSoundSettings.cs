@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AmbienceSoundSettings : MonoBehaviour {
+
+    public AudioAmbienceLibrary.Ambience    ambience;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Balones : MonoBehaviour {
+	
+	public GameObject stdBall;
+	public GameObject[] specialBalls;
+
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+public class ScaleAnim : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
