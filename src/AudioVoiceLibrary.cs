@@ -47,6 +47,8 @@ public class AudioVoiceLibrary : AudioLibrary {
 			GK_Yeti_Jump,
         
         GK_NoSpecialSound,
+        GK_NoIdleVoice,
+        GK_NoJumpVoice,
 
         MaxVoices
     };

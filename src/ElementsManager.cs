@@ -11,9 +11,9 @@ public class ElementsManager : MonoBehaviour {
 	[SerializeField] public GameObject terrainElement;	// Prefab de elementos de terreno a instanciar
 	[SerializeField] public float waitingTime = 1f;		// Segundos de tiempo de espera entre la creación/destrucción de elementos.
 	
-	public TerrainElement.Behaviour behaviour = TerrainElement.Behaviour.UNDEFINED; 	// Comportamiento de los obstaculos (lineal, alterno o aleatorio).
-	public TerrainElement.HitBehaviour hitBehaviour = TerrainElement.HitBehaviour.UNDEFINED; 	// Qué ocurre cuando la pelota está dentro de la caja de colisión (esquivable, atropellable o destruible).
-	public TerrainElement.Speed speed = TerrainElement.Speed.UNDEFINED; 				// Velocidad a la que se desplazan los elementos (lenta, media o rápida).
+	public TerrainElement.Behaviour behaviour = TerrainElement.Behaviour.INVALID; 	// Comportamiento de los obstaculos (lineal, alterno o aleatorio).
+	public TerrainElement.HitBehaviour hitBehaviour = TerrainElement.HitBehaviour.INVALID; 	// Qué ocurre cuando la pelota está dentro de la caja de colisión (esquivable, atropellable o destruible).
+	public TerrainElement.Speed speed = TerrainElement.Speed.INVALID; 				// Velocidad a la que se desplazan los elementos (lenta, media o rápida).
 	
 	public float timerTodoDespejado = 10f;	// Segundos que dura el estado de elementos despejados
 	public float timerCongelacion = 10f;	// Segundos que dura el estado de elementos en reposo
@@ -99,9 +99,9 @@ public class ElementsManager : MonoBehaviour {
 		if (terrainElement != null) {
 			// Obtener parámetros de elemento desde prefab
 			TerrainElement te = terrainElement.GetComponent<TerrainElement>();
-			if (behaviour == TerrainElement.Behaviour.UNDEFINED     ) behaviour     = te.behaviour;
-			if (hitBehaviour == TerrainElement.HitBehaviour.UNDEFINED) hitBehaviour = te.hitBehaviour;
-			if (speed == TerrainElement.Speed.UNDEFINED				) speed         = te.speed;
+			if (behaviour == TerrainElement.Behaviour.INVALID     ) behaviour     = te.behaviour;
+			if (hitBehaviour == TerrainElement.HitBehaviour.INVALID) hitBehaviour = te.hitBehaviour;
+			if (speed == TerrainElement.Speed.INVALID				) speed         = te.speed;
 			
 			// Iniciar corrutina de instanciación de nuevos elementos
 			if ((frozenEndTime < Time.time)  && !isTodoDespejado) {

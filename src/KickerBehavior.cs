@@ -36,7 +36,7 @@ public class KickerBehavior : MonoBehaviour
                 break;
         }
 
-        if ((int)lanzador >= 0 && (int)lanzador <= 2)
+        if (lanzador >= Kickers.L_Standard_1 && lanzador <= Kickers.L_Standard_3)
         {
             Texture textura = Resources.Load<Texture>("ShooterTextures/" + lanzador.ToString() + "/" + PurchasableOutfits.GetSelectedOutfit() + "_004x004");
             if (textura != null)

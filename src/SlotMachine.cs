@@ -69,7 +69,7 @@ public class SlotMachine : MonoBehaviour
 			slotStarted = true;
 		}
 		
-		if(slots[0].finished && slots[1].finished && slots[2].finished && slots[3].finished && !isLevelSet){
+		if(slots[0].finished && slots[1].finished && slots[2].finished && !isLevelSet){
 			
 			// The picked kicker replaces entry 4 of the level's kicker list. The terrain prefab is
 			// assigned before Reset is called on the manager.

@@ -274,7 +274,7 @@ public class SpriteSheetAnimation : MonoBehaviour
         }
     }
 
-    public void Play(string Anim, OnAnimationEndCallback callBack, bool inmediate)
+    public void Play(string Anim, OnAnimationEndCallback callBack, bool inmediate = false)
     {
         if (!inmediate)
         {

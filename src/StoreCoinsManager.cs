@@ -42,7 +42,7 @@ public class StoreCoinsManager : MonoBehaviour
 	
 	void UIPurchaseCallBack(InAppPurchase.EPurchaseResult result, InAppPurchase.EProductType productType, string description)
 	{
-		if (result == InAppPurchase.EPurchaseResult.Ok)
+		if (result == InAppPurchase.EPurchaseResult.SUCCESS)
 		{
 			if (Time.timeScale > 0) {
 				StartCoroutine(IncrementMoney(InAppPurchase.GetCoinsByProduct(productType)));

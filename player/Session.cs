@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+namespace Player
+{
+	/// <summary>
+	/// One run of the game: resets the engine, registers the prefabs and assets, loads the first scene and carries out
+	/// the start program's commands (wait, tap, drag, send, swipe, key, alert, load, show, background, quit).
+	/// </summary>
+	public class Session
+	{
+		static bool started;
+		readonly StringBuilder output = new StringBuilder();
+
+		public bool Quit { get; private set; }
+
+		public Session(int seed = 1)
+		{
+			EngineLoop.Reset();
+			EngineLoop.Print = line => output.AppendLine(line);
+			EngineLoop.SceneBuilder = Scenes.Build;
+			UnityEngine.Random.seed = seed;
+			// A new Session is a new start of the app: the game's static state begins again, the GameManager last,
+			// which bootstraps from the PlayerPrefs file.
+			if (started)
+			{
+				foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+					if (t != typeof(GameManager) && !t.ContainsGenericParameters && t.TypeInitializer != null)
+						t.TypeInitializer.Invoke(null, null);
+				typeof(GameManager).TypeInitializer.Invoke(null, null);
+			}
+			started = true;
+			Prefabs.RegisterAll();
+			MenuAssets.RegisterAll();
+			Application.loadedLevelName = Scenes.First;
+			EngineLoop.Batch(() => Scenes.Build(Scenes.First));
+		}
+
+		/// <summary>Runs command lines and returns all that was printed meanwhile (and since the last call).</summary>
+		public string Run(params string[] commands)
+		{
+			foreach (string c in commands)
+			{
+				if (Quit)
+					break;
+				try { Command(c.Trim()); }
+				catch (Exception e) { output.AppendLine("EXCEPTION: " + e.GetType().Name + ": " + e.Message); }
+			}
+			string s = output.ToString();
+			output.Clear();
+			return s;
+		}
+
+		void Command(string line)
+		{
+			if (line.Length == 0 || line.StartsWith("#"))
+				return;
+			string[] a = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			GameObject go;
+			switch (a[0])
+			{
+				case "wait":
+					EngineLoop.Run(a.Length > 1 ? Number(a[1]) : 1f);
+					return;
+				case "tap":
+					if ((go = Need(a, 1)) != null) { UICamera.Tap(go); EngineLoop.Frame(); }
+					return;
+				case "drag":
+					GameObject onto;
+					if ((go = Need(a, 1)) != null && (onto = Need(a, 2)) != null) { UICamera.Drag(go, onto); EngineLoop.Frame(); }
+					return;
+				case "send":
+					if ((go = Need(a, 1)) != null && a.Length > 2) { go.SendMessage(a[2], SendMessageOptions.RequireReceiver); EngineLoop.Frame(); }
+					return;
+				case "swipe":
+					Swipe(a.Length > 1 ? Number(a[1]) : 0f, a.Length > 2 ? Number(a[2]) : 0f);
+					return;
+				case "key":
+					KeyCode k;
+					if (a.Length > 1 && Enum.TryParse(a[1], true, out k)) { Input.SimulatedKeys.Add(k); EngineLoop.Frame(); }
+					else output.AppendLine("ERROR: no key " + (a.Length > 1 ? a[1] : ""));
+					return;
+				case "alert":
+					string button = line.Substring(5).Trim();
+					if (EtceteraAndroid.AnswerAlert(button)) EngineLoop.Frame();
+					else output.AppendLine("ERROR: no open alert with the button " + button);
+					return;
+				case "load":
+					if (a.Length < 2)
+						return;
+					// as a level button does, the level's number becomes the current level
+					int level;
+					if (a[1].StartsWith("Lvl_") && int.TryParse(a[1].Substring(4), out level))
+						GameManager.Instance.CurrentLevel = level;
+					Application.LoadLevel(a[1]);
+					EngineLoop.Frame();
+					return;
+				case "background":
+					// the app goes to the background and comes back
+					Application.SendPause(true);
+					EngineLoop.Frame();
+					Application.SendPause(false);
+					EngineLoop.Frame();
+					return;
+				case "show":
+					Show();
+					return;
+				case "quit":
+					Application.Quit();
+					Quit = true;
+					return;
+				default:
+					output.AppendLine("ERROR: unknown command " + a[0]);
+					return;
+			}
+		}
+
+		static float Number(string s)
+		{
+			return float.Parse(s, CultureInfo.InvariantCulture);
+		}
+
+		GameObject Need(string[] a, int i)
+		{
+			if (a.Length <= i) { output.AppendLine("ERROR: " + a[0] + " needs an object name"); return null; }
+			GameObject go = Find(a[i]);
+			if (go == null) output.AppendLine("ERROR: no active object " + a[i]);
+			return go;
+		}
+
+		/// <summary>The first active object of that name, or of that path a/b/c (each part the parent of the next).</summary>
+		public static GameObject Find(string path)
+		{
+			string[] parts = path.Split('/');
+			foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+			{
+				Transform t = go.transform;
+				int i = parts.Length - 1;
+				while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+				if (i < 0)
+					return go;
+			}
+			return null;
+		}
+
+		/// <summary>A finger that begins on the ball the level uses, moves dx, dy pixels and lifts.</summary>
+		void Swipe(float dx, float dy)
+		{
+			GameObject ball = null;
+			if (GameManager.Instance.levelMgr != null)
+				ball = GameManager.Instance.levelMgr.currentBall;
+			if (ball == null || !ball.activeInHierarchy)
+			{
+				Ball b = UnityEngine.Object.FindObjectOfType<Ball>();
+				ball = b != null ? b.gameObject : null;
+			}
+			if (ball == null || Camera.main == null) { output.AppendLine("ERROR: no ball to swipe"); return; }
+			Vector3 p = Camera.main.WorldToScreenPoint(ball.transform.position);
+			Vector2 start = new Vector2(p.x, p.y), end = start + new Vector2(dx, dy);
+			Input.SimulatedTouches.Add(new Touch(0, start, Vector2.zero, TouchPhase.Began));
+			EngineLoop.Frame();
+			Input.SimulatedTouches.Add(new Touch(0, end, end - start, TouchPhase.Moved));
+			EngineLoop.Frame();
+			Input.SimulatedTouches.Add(new Touch(0, end, Vector2.zero, TouchPhase.Ended));
+			EngineLoop.Frame();
+		}
+
+		/// <summary>Prints the scene, the active labels, coins, level, and in a level the goals and time left.</summary>
+		void Show()
+		{
+			output.AppendLine("scene: " + Application.loadedLevelName);
+			UILabel[] labels = UnityEngine.Object.FindObjectsOfType<UILabel>();
+			Dictionary<string, int> count = new Dictionary<string, int>();
+			foreach (UILabel l in labels)
+				count[l.name] = count.ContainsKey(l.name) ? count[l.name] + 1 : 1;
+			foreach (UILabel l in labels)
+			{
+				// the level buttons' labels are shown a page at a time below
+				if (!l.enabled || l.transform.parent != null && l.transform.parent.GetComponent<LoadLevelButton>() != null)
+					continue;
+				string name = count[l.name] > 1 && l.transform.parent != null ? l.transform.parent.name + "/" + l.name : l.name;
+				output.AppendLine(name + ": " + l.text.Replace("\n", " "));
+			}
+			MainMenuScene.Show(output);
+			GameManager gm = GameManager.Instance;
+			output.AppendLine("coins: " + gm.PlayerInventory.data.coins);
+			output.AppendLine("level: " + gm.CurrentLevel);
+			LevelManager lm = gm.levelMgr;
+			if (lm != null)
+			{
+				output.AppendLine("goals: " + lm.GoalCount);
+				output.AppendLine("time left: " + lm.LevelTime.ToString("0.0", CultureInfo.InvariantCulture));
+				if (lm.LevelFinished)
+					output.AppendLine("medal: " + lm.BestMedalAchieved);
+			}
+		}
+	}
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when a sprite sheet animation ends.
+/// </summary>
+public delegate void OnAnimationEndCallback();

@@ -1,0 +1,6 @@
+/// <summary>
+/// The window of the special level's slot machine.
+/// </summary>
+public class SlotMachineWindow : UIWindow
+{
+}

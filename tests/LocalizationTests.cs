@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class LocalizationTests
+	{
+		[Theory]
+		[InlineData(SystemLanguage.English, "Level", "Ballerina")]
+		[InlineData(SystemLanguage.Spanish, "Nivel", "Bailarina")]
+		[InlineData(SystemLanguage.Portuguese, "Nível", "Bailarina")]
+		[InlineData(SystemLanguage.German, "Level", "Ballerina")]
+		public void EachLanguageHasAllItsTexts(SystemLanguage language, string level, string ballerina)
+		{
+			InventoryTests.NewGame();
+			LocalizationManager localization = new LocalizationManager();
+			localization.LoadLocalizationPackage(language);
+			Assert.Equal(level, localization.GetLocalizedText(LocalizedID.Level));
+			Assert.Equal(ballerina, localization.GetLocalizedText(LocalizedID.Kicker_Chica_Pollo + (int) Kickers.L_Bailarina));
+			foreach (LocalizedID id in Enum.GetValues(typeof(LocalizedID)))
+				Assert.False(string.IsNullOrEmpty(localization.GetLocalizedText(id)), id.ToString());
+			Assert.Throws<IndexOutOfRangeException>(() => localization.GetLocalizedText((LocalizedID) Enum.GetValues(typeof(LocalizedID)).Length));
+		}
+
+		[Fact]
+		public void GameSpeaksTheSystemLanguage()
+		{
+			string lang = Environment.GetEnvironmentVariable("LANG");
+			try
+			{
+				Environment.SetEnvironmentVariable("LANG", "es_ES.UTF-8");
+				InventoryTests.NewGame();
+				Assert.Equal("Nivel", GameManager.Instance.GetLocalizedString(LocalizedID.Level));
+				Assert.Equal("¡5 goles seguidos! Ganas goles extra\ny tu próximo balón es invencible.",
+					GameManager.Instance.GetLocalizedString(LocalizedID.Tut_Combos_Notification));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("LANG", lang);
+			}
+		}
+	}
+}
