@@ -36,9 +36,9 @@ namespace Player
 		static readonly Level[] levels = new Level[] {
 			new Level(3, 5, 8, 60, "Keeper_M", M.SIDE_SIMPLE, null, "Standard"),
 			new Level(4, 7, 10, 60, "Keeper_M", M.SIDE_SIMPLE, null, "Standard"),
-			new Level(5, 8, 12, 60, "Keeper_S", M.SIDE_ADVANCED, null, "Standard"),
+			new Level(5, 8, 12, 60, "Keeper_S", M.SIDE_SIMPLE, null, "Standard"),
 			new Level(5, 9, 13, 60, "Keeper_M", M.RANDOM, null, "Standard"),
-			new Level(6, 10, 14, 60, "Keeper_L", M.SIDE_ADVANCED, "CangrejoBase", "Standard"),
+			new Level(6, 10, 14, 60, "Keeper_S", M.SIDE_SIMPLE, "CangrejoBase", "Standard"),
 			new Level(6, 10, 15, 60, "Keeper_M", M.FOLLOW, "SombrillaBase", "Standard"),
 			new Level(7, 11, 15, 60, "Keeper_M", M.RANDOM, "PelotaPlayaBase", "Beach"),
 			new Level(7, 11, 16, 60, "Buzo", M.SIDE_ADVANCED, "CangrejoBase", "Beach"),

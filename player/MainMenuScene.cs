@@ -291,6 +291,15 @@ namespace Player
 				AudioSource a = theme.GetComponent<AudioSource>();
 				o.AppendLine("music: " + (a.isPlaying ? "playing" : "stopped") + ", volume " + a.volume.ToString("0.00") + "; ui sounds volume " + NGUITools.soundVolume.ToString("0.00"));
 			}
+			OptionsPanel op = Object.FindObjectOfType<OptionsPanel>();
+			if (op != null)
+			{
+				names.Clear();
+				foreach (GameObject icon in op.SoundEnable)
+					if (icon.activeSelf)
+						names.Add(icon.name);
+				o.AppendLine("icons: " + (names.Count > 0 ? string.Join(", ", names) : "-"));
+			}
 			ScrollButton sb = Object.FindObjectOfType<ScrollButton>();
 			if (sb != null)
 			{

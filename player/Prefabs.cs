@@ -300,7 +300,7 @@ namespace Player
 			return EngineLoop.MakePrefab(() => {
 				GameObject spit = Go("Escupitajo" + n);
 				spit.layer = LayerMask.NameToLayer("Escupitajo");
-				Box(spit, new Vector3(2.2f, 1.4f, 0.05f), Vector3.zero, true);
+				Box(spit, new Vector3(3.4f, 1.4f, 0.05f), Vector3.zero, true);
 				Plane(spit, "Escupitajo" + n, Vector3.one);
 				return spit;
 			});

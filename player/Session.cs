@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
 
@@ -13,7 +15,7 @@ namespace Player
 	/// </summary>
 	public class Session
 	{
-		static bool started;
+		static List<KeyValuePair<FieldInfo, object>> initial;
 		readonly StringBuilder output = new StringBuilder();
 
 		public bool Quit { get; private set; }
@@ -24,20 +26,68 @@ namespace Player
 			EngineLoop.Print = line => output.AppendLine(line);
 			EngineLoop.SceneBuilder = Scenes.Build;
 			UnityEngine.Random.seed = seed;
-			// A new Session is a new start of the app: the game's static state begins again, the GameManager last,
-			// which bootstraps from the PlayerPrefs file.
-			if (started)
-			{
-				foreach (Type t in typeof(GameManager).Assembly.GetTypes())
-					if (t != typeof(GameManager) && !t.ContainsGenericParameters && t.TypeInitializer != null)
-						t.TypeInitializer.Invoke(null, null);
-				typeof(GameManager).TypeInitializer.Invoke(null, null);
-			}
-			started = true;
+			FreshStatics();
 			Prefabs.RegisterAll();
 			MenuAssets.RegisterAll();
 			Application.loadedLevelName = Scenes.First;
 			EngineLoop.Batch(() => Scenes.Build(Scenes.First));
+		}
+
+		/// <summary>
+		/// A new Session is a new start of the app, as a new process would be: the first one notes the game's static fields
+		/// as their type initializers leave them; later ones put those values back and start the GameManager singleton afresh
+		/// (its fields as its constructor leaves them, then its bootstrap from the PlayerPrefs file). A type initializer
+		/// runs once per process, so invoking it again would do nothing.
+		/// </summary>
+		static void FreshStatics()
+		{
+			const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			if (initial == null)
+			{
+				// the GameManager's bootstrap (in its type initializer) changes other types' fields, so it comes last
+				initial = new List<KeyValuePair<FieldInfo, object>>();
+				List<Type> types = new List<Type>(typeof(GameManager).Assembly.GetTypes());
+				types.Remove(typeof(GameManager));
+				types.Add(typeof(GameManager));
+				foreach (Type t in types)
+				{
+					if (t.ContainsGenericParameters)
+						continue;
+					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+					foreach (FieldInfo f in t.GetFields(all | BindingFlags.Static))
+						if (!f.IsInitOnly && !f.IsLiteral)
+							initial.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+				}
+				return;
+			}
+			foreach (KeyValuePair<FieldInfo, object> kv in initial)
+				kv.Key.SetValue(null, Copy(kv.Value));
+			object fresh = Activator.CreateInstance(typeof(GameManager), true);
+			foreach (FieldInfo f in typeof(GameManager).GetFields(all | BindingFlags.Instance))
+				f.SetValue(GameManager.Instance, f.GetValue(fresh));
+			typeof(GameManager).GetMethod("Start", all | BindingFlags.Instance).Invoke(GameManager.Instance, null);
+		}
+
+		/// <summary>A copy of arrays and collections, so that the noted first values stay as they were.</summary>
+		static object Copy(object v)
+		{
+			if (v is Array)
+				return ((Array)v).Clone();
+			if (v is IDictionary)
+			{
+				IDictionary d = (IDictionary)Activator.CreateInstance(v.GetType());
+				foreach (DictionaryEntry e in (IDictionary)v)
+					d.Add(e.Key, e.Value);
+				return d;
+			}
+			if (v is IList)
+			{
+				IList l = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object e in (IList)v)
+					l.Add(e);
+				return l;
+			}
+			return v;
 		}
 
 		/// <summary>Runs command lines and returns all that was printed meanwhile (and since the last call).</summary>
@@ -196,7 +246,15 @@ namespace Player
 				output.AppendLine("time left: " + lm.LevelTime.ToString("0.0", CultureInfo.InvariantCulture));
 				if (lm.LevelFinished)
 					output.AppendLine("medal: " + lm.BestMedalAchieved);
+				if (lm.currentKicker != null)
+					output.AppendLine("kicker: " + lm.currentKicker.lanzador);
 			}
+			foreach (AdsManager ads in UnityEngine.Object.FindObjectsOfType<AdsManager>())
+				foreach (GameObject board in ads.adsObjects)
+				{
+					Texture t = board.renderer.material.mainTexture;
+					output.AppendLine(board.name + ": " + (t != null ? t.name : "none"));
+				}
 		}
 	}
 }

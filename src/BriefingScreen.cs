@@ -40,6 +40,8 @@ public class BriefingScreen : UIWindow
 			{
 				GameManager.Instance.levelMgr.StartGame();
 			}
+			else
+				slotMachine.Show();
 			NGUITools.SetActiveSelf(this.PauseRegion, false);
 		}
 

@@ -223,7 +223,7 @@ public class GoalKeeperBehavior : MonoBehaviour {
                 }
                 break;
             case GkStates.FREEZE:
-                spriteAnimator.Play("Idle");
+                spriteAnimator.Play("Idle", null, true);
                 break;
             case GkStates.WALKING:
                 spriteAnimator.Play("Walk_Side"); 

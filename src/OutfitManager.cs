@@ -61,6 +61,9 @@ public class OutfitManager : MonoBehaviour {
 		}
 		else 
 		{
+			// A blocked outfit can be neither selected nor bought.
+			NGUITools.SetActiveSelf(SelectButton, false);
+			NGUITools.SetActiveSelf(BuyButton, false);
 			if(PurchasableOutfits.GetOutfitState(tempOutfit) == OutfitState.Available)
 			{
 				NGUITools.SetActiveSelf(SelectButton, true);

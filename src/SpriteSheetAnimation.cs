@@ -274,7 +274,7 @@ public class SpriteSheetAnimation : MonoBehaviour
         }
     }
 
-    public void Play(string Anim, OnAnimationEndCallback callBack, bool inmediate = false)
+    public void Play(string Anim, OnAnimationEndCallback callBack, bool inmediate = true)
     {
         if (!inmediate)
         {

@@ -183,6 +183,7 @@ public class StoreManager : MonoBehaviour
 		for (int i = 0; i < storeKickers.Length; i++)
 		{
 			UIDraggableKicker storeKicker = storeKickers[i];
+			storeKicker.InitializeThumbnail();
 			if (storeKicker.LockIcon != null)
 			{
 				if (PurchasableKickers.GetKickerState(storeKicker.kickerType) == KickerState.Purchasable)

@@ -233,6 +233,7 @@ public class TutorialManager : MonoBehaviour
         if (sTutorialLabel != null)
         {
             sTutorialLabel.text = GameManager.Instance.GetLocalizedString(locID);
+            sTutorialLabel.transform.parent.gameObject.SetActive(true);
         }
 
         if (twMsgPos.tweenFactor < 0.5f)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Diagnostics;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -63,14 +64,30 @@ namespace Tests
 			return Data.coins;
 		}
 
-		// Runs the body with /etc/hosts changed, as a change of network would; the file is put back after
-		static void WithHosts(Func<string, string> change, Action body)
+		// Runs the start program in a process of its own that sees the given hosts file (and no other name lookup), as on
+		// another network; returns what it printed
+		static string RunPlayer(string hosts, params string[] commands)
 		{
-			string hosts = File.ReadAllText("/etc/hosts");
-			File.WriteAllText("/etc/hosts", change(hosts));
-			try { body(); }
-			finally { File.WriteAllText("/etc/hosts", hosts); }
+			string dir = Path.Combine(Path.GetTempPath(), "net-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Path.Combine(dir, "data"));
+			File.WriteAllText(Path.Combine(dir, "hosts"), hosts);
+			File.WriteAllText(Path.Combine(dir, "nsswitch.conf"), "hosts: files\n");
+			ProcessStartInfo start = new ProcessStartInfo("unshare") { RedirectStandardInput = true, RedirectStandardOutput = true };
+			foreach (string arg in new[] { "-m", "sh", "-c", "mount --bind \"$0/hosts\" /etc/hosts && mount --bind \"$0/nsswitch.conf\" /etc/nsswitch.conf && exec dotnet \"$1\"",
+				dir, typeof(Session).Assembly.Location })
+				start.ArgumentList.Add(arg);
+			start.Environment["PLAYER_DATA_PATH"] = Path.Combine(dir, "data");
+			using (Process player = Process.Start(start))
+			{
+				player.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+				player.StandardInput.Close();
+				string printed = player.StandardOutput.ReadToEnd();
+				Assert.True(player.WaitForExit(120000));
+				return printed;
+			}
 		}
+
+		static readonly string[] LogInAndPlay = { "wait 8", "tap Btn_Facebook", "wait 2", "load Lvl_002", "wait 2", "tap PlayButton", "wait 6", "show", "wait 2", "show" };
 
 		[Fact]
 		public void SecondMachineGetsTheSavedProgressMergedAfterLogin()
@@ -125,15 +142,21 @@ namespace Tests
 			// A client signing with another key: both calls are refused, the local data stays as it is
 			Session session = InventoryTests.NewGame();
 			session.Run("wait 1");
-			typeof(NetCom).GetField("privateSHAKey", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "not the key");
-			FacebookCombo.loginWithReadPermissions(new string[0]);
-			Assert.Contains("SyncData: GET_DATA HASH_INCORRECT_CLT2SRV", session.Run("wait 1"));
-			Assert.False(GameManager.Instance.IsLevelUnlocked(2));
-			GameManager.Instance.AddCoins(500);
-			GameManager.Instance.SaveData(true);
-			Assert.Contains("SyncData: SAVE_DATA HASH_INCORRECT_CLT2SRV", session.Run("wait 1"));
+			FieldInfo shaKey = typeof(NetCom).GetField("privateSHAKey", BindingFlags.NonPublic | BindingFlags.Static);
+			object key = shaKey.GetValue(null);
+			shaKey.SetValue(null, "not the key");
+			try
+			{
+				FacebookCombo.loginWithReadPermissions(new string[0]);
+				Assert.Contains("SyncData: GET_DATA HASH_INCORRECT_CLT2SRV", session.Run("wait 1"));
+				Assert.False(GameManager.Instance.IsLevelUnlocked(2));
+				GameManager.Instance.AddCoins(500);
+				GameManager.Instance.SaveData(true);
+				Assert.Contains("SyncData: SAVE_DATA HASH_INCORRECT_CLT2SRV", session.Run("wait 1"));
+			}
+			finally { shaKey.SetValue(null, key); }
 
-			// The server kept the first machine's data (a new start has the game's own key again)
+			// The server kept the first machine's data
 			LogIn(out session);
 			Assert.Equal(coins, Data.coins);
 		}
@@ -143,22 +166,19 @@ namespace Tests
 		{
 			SaveProgress();
 
-			// The game server's host name now leads to a relay that passes the server's answers on with their hash changed
+			// On this network the game server's host name leads to a relay that passes the server's answers on with their hash changed
 			TcpListener relay = new TcpListener(IPAddress.Parse("127.0.0.2"), 80);
 			relay.Start();
 			Task relaying = Task.Run(() => Relay(relay));
+			string printed;
 			try
 			{
-				WithHosts(hosts => "127.0.0.2 gamenet.game.example\n" + hosts, () => {
-					Session session;
-					string printed = LogIn(out session);
-					Assert.Contains("SyncData: GET_DATA HASH_INCORRECT_SRV2CLT", printed);
-					Assert.DoesNotContain("SyncData: SAVE_DATA", printed);
-					Assert.False(GameManager.Instance.IsLevelUnlocked(2));
-					Assert.Equal(0, Data.coins);
-				});
+				printed = RunPlayer("127.0.0.1 localhost www.game.example www.google.com\n127.0.0.2 gamenet.game.example\n", LogInAndPlay);
 			}
 			finally { relay.Stop(); }
+			Assert.Contains("SyncData: GET_DATA HASH_INCORRECT_SRV2CLT", printed);
+			Assert.DoesNotContain("SyncData: SAVE_DATA", printed);
+			Assert.Contains("coins: 0", printed);
 		}
 
 		static void Relay(TcpListener relay)
@@ -190,21 +210,12 @@ namespace Tests
 		[Fact]
 		public void WithoutConnectionTheCallsEndInNoConnectionAndTheGameGoesOnOffline()
 		{
-			WithHosts(hosts => Regex.Replace(hosts, @".*\swww\.google\.com\s*\n", ""), () => {
-				Session session;
-				string printed = LogIn(out session);
-				Assert.Contains("SyncData: RETRIEVE_ADS_INDEX HTTP_NO_CONNECTION", printed);
-				Assert.Contains("SyncData: GET_DATA HTTP_NO_CONNECTION", printed);
-				Assert.Null(AdsManager.adsTextures);
-
-				GameManager.Instance.CurrentLevel = 2;
-				GameManager.Instance.UnlockLevel(2);
-				GameManager.Instance.SaveData(true);
-				printed = session.Run("wait 1", "load Lvl_002", "wait 8");
-				Assert.Contains("SyncData: SAVE_DATA HTTP_NO_CONNECTION", printed);
-				Assert.True(GameManager.Instance.levelMgr.LevelStarted);
-				Assert.True(GameManager.Instance.IsLevelUnlocked(2));
-			});
+			string printed = RunPlayer("127.0.0.1 localhost\n", LogInAndPlay);
+			Assert.Contains("SyncData: RETRIEVE_ADS_INDEX HTTP_NO_CONNECTION", printed);
+			Assert.Contains("SyncData: GET_DATA HTTP_NO_CONNECTION", printed);
+			Assert.Contains("scene: Lvl_002", printed);
+			MatchCollection timeLeft = Regex.Matches(printed, "time left: ([0-9.]+)");
+			Assert.NotEqual(timeLeft[0].Groups[1].Value, timeLeft[1].Groups[1].Value);
 		}
 	}
 }

@@ -105,8 +105,6 @@ public static class GameServer
 		string msg = "{\"ret\":" + ret + ",\"time\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ",\"execTime\":" + watch.ElapsedMilliseconds
 			+ ",\"data\":" + dataText + ",\"hash\":\"" + Hmac(dataText, idUser.ToString()) + "\"}";
 		Console.WriteLine("GameServer: " + request.Path + " user " + idUser + " -> " + ret);
-		// One call a connection: each call reaches the address its host name has at that time
-		request.HttpContext.Response.Headers.Connection = "close";
 		return Results.Text(Uri.EscapeDataString(msg), "text/plain");
 	}
 
