@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Text;
 using UnityEngine;
 using static Player.Prefabs;
 
@@ -43,10 +45,12 @@ namespace Player
 
 		public static void Build(string sceneName)
 		{
-			int level;
-			if (!int.TryParse(sceneName.Replace("Lvl_", ""), out level))
-				level = sceneName == "Tutorial_Store" ? 3 : sceneName == "Tutorial_PwUps" ? 4 : 1;
-			BuildLevel(level);
+			if (sceneName.StartsWith("Tutorial_"))
+			{
+				TutorialScenes.Build(sceneName);
+				return;
+			}
+			BuildLevel(int.Parse(sceneName.Replace("Lvl_", "")));
 		}
 
 		/// <summary>Builds the objects of level 1..30; called inside the engine's Batch, so fields are set before Awake.</summary>
@@ -132,7 +136,51 @@ namespace Player
 			am.adsObjects = new GameObject[] { Go("AdBoardLeft", ads, -5, 0.5f, 7), Go("AdBoardRight", ads, 5, 0.5f, 7) };
 			foreach (GameObject board in am.adsObjects)
 				Plane(board, "AdBoard", new Vector3(4, 1, 0.1f));
+			TutorialScenes.AddMessageBox(s);
+			if (settings.special)
+				TutorialScenes.AddSlotMachine(s);
 			return s;
+		}
+
+		/// <summary>What a player sees on the field: the keeper, the goal, terrain elements, power-ups, balls and wind.</summary>
+		public static void Show(StringBuilder o)
+		{
+			LevelManager lm = GameManager.Instance.levelMgr;
+			if (lm == null)
+				return;
+			foreach (GoalKeeperBehavior k in UnityEngine.Object.FindObjectsOfType<GoalKeeperBehavior>())
+				o.AppendLine("keeper: " + k.name + " " + k.Mode + " at " + At(k.transform.position) + " scale " + Num(k.transform.localScale.x)
+					+ (k.GetComponentsInChildren<DuendeSprite>().Length > 0 ? " children " + k.GetComponentsInChildren<DuendeSprite>().Length : ""));
+			GameObject goal = GameObject.FindGameObjectWithTag("Porteria");
+			if (goal != null)
+				o.AppendLine("goal: at " + At(goal.transform.position) + " width " + Num(goal.transform.localScale.x));
+			foreach (TerrainElement te in UnityEngine.Object.FindObjectsOfType<TerrainElement>())
+				o.AppendLine("element: " + te.name + " " + te.behaviour + "/" + te.hitBehaviour + " at " + At(te.transform.position) + (te.animation.isPlaying ? " hit" : ""));
+			foreach (PowerUpTrigger p in UnityEngine.Object.FindObjectsOfType<PowerUpTrigger>())
+				o.AppendLine("power-up: " + p.type + " at " + At(p.transform.position));
+			foreach (Ball b in UnityEngine.Object.FindObjectsOfType<Ball>())
+				o.AppendLine("ball: " + b.tag + (b.IsInvicibleBall() ? " invincible" : "") + (b.rigidbody.isKinematic ? " ready" : " flying") + " at " + At(b.transform.position));
+			foreach (Fuego f in UnityEngine.Object.FindObjectsOfType<Fuego>())
+				o.AppendLine("fire: at " + At(f.transform.position));
+			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+				if (t.gameObject.layer == LayerMask.NameToLayer("Escupitajo"))
+					o.AppendLine("spit: at " + At(t.position));
+			if (lm.isWindy)
+				o.AppendLine("wind: " + (lm.windDir > 0 ? "right" : "left"));
+			if (lm.timerStopped)
+				o.AppendLine("timer: stopped");
+			if (lm.ballTrajectory != null && lm.ballTrajectory.isEnabled)
+				o.AppendLine("trajectory: shown");
+		}
+
+		static string Num(float f)
+		{
+			return f.ToString("0.00", CultureInfo.InvariantCulture);
+		}
+
+		static string At(Vector3 p)
+		{
+			return "(" + Num(p.x) + ", " + Num(p.y) + ", " + Num(p.z) + ")";
 		}
 
 		static void Library<T>(GameObject go, Type names) where T : AudioLibrary

@@ -144,8 +144,8 @@ namespace Player
 			Resources.Register(KickerPath + Kickers.L_STANDAR, Resources.Load(KickerPath + Kickers.L_Standard_1));
 			foreach (OutfitType outfit in Enum.GetValues(typeof(OutfitType)))
 			{
-				for (int k = 0; k <= 2; k++)
-					Resources.Register("ShooterTextures/" + (Kickers)k + "/" + outfit + "_004x004", Tex(outfit + "_004x004"));
+				for (Kickers k = Kickers.L_Standard_1; k <= Kickers.L_Standard_3; k++)
+					Resources.Register("ShooterTextures/" + k + "/" + outfit + "_004x004", Tex(outfit + "_004x004"));
 				Resources.Register("ShooterTextures/" + Kickers.L_Standard_4 + "/" + outfit + "_005x004", Tex(outfit + "_005x004"));
 			}
 			for (int g = 0; g < keepers.GetLength(0); g++)

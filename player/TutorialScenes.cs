@@ -7,7 +7,8 @@ namespace Player
 {
 	/// <summary>
 	/// The tutorial's message box touch handler, as the scene's touch delegate does: a tap on the box (its collider on) plays it
-	/// out and tells the UI; the box's tween tells the tutorial when the box is in, and, after a tap, when it is out.
+	/// out and tells the UI; the box's tween tells the tutorial when the box is in, and, after a tap, when it is out
+	/// (a box that went out by itself, as the combo notification does, is put away).
 	/// </summary>
 	public class TutorialMessageBox : MonoBehaviour
 	{
@@ -33,6 +34,8 @@ namespace Player
 				tapped = false;
 				tutorial.HiddenMessage();
 			}
+			else
+				gameObject.SetActive(false);
 		}
 	}
 

@@ -37,9 +37,9 @@ public class UIManager : MonoBehaviour
 	
 	void Start ()
 	{
-        briefing.Show();
         if (GameManager.Instance.levelMgr.tutorialMgr == null)
         {
+            briefing.Show();
             NGUITools.SetActiveSelf(PauseRegion, true);
         }
 	}

@@ -177,26 +177,29 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public void KeeperJumpsForTheShotThenLands(bool side)
+		[InlineData(6, false)]
+		[InlineData(4, true)]
+		public void KeeperJumpsForTheShotThenLands(int level, bool side)
 		{
+			// the following keeper stands where the shot aims and jumps up; the walking one jumps to the side
 			Session s = NewGame();
-			Play(s, 4);
+			Play(s, level, "wait 2");
 			float x = Keeper.transform.position.x;
-			Vector3 aim = side ? new Vector3(x > 0 ? x - 2.5f : x + 2.5f, 0, 2.7f) : Keeper.transform.position;
-			double angle = Math.Atan2(aim.x, aim.z + 3.09f) * 180 / Math.PI;
+			float aim = side ? (x > 0 ? x - 2.5f : x + 2.5f) : 0;
+			double angle = Math.Atan2(aim, 5.8f) * 180 / Math.PI;
 			s.Run("swipe " + (angle / 60 * 112).ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0");
-			float top = 0;
-			for (int i = 0; i < 30; i++)
+			float top = 0, left = 9, right = -9;
+			for (int i = 0; i < 40; i++)
 			{
 				s.Run("wait 0.05");
-				top = Math.Max(top, Keeper.transform.localPosition.y);
+				Vector3 p = Keeper.transform.localPosition;
+				top = Math.Max(top, p.y);
+				if (p.y > 0.05f) { left = Math.Min(left, p.x); right = Math.Max(right, p.x); }
 			}
 			s.Run("wait 2");
 			Assert.True(top > 0.2f);
 			Assert.Equal(0f, Keeper.transform.localPosition.y, 3);
-			Assert.Equal(side, Math.Abs(Keeper.transform.position.x - x) > 0.5f);
+			Assert.Equal(side, right - left > 0.3f);
 		}
 
 		[Fact]
@@ -301,7 +304,7 @@ namespace Tests
 			TerrainElement te = UnityEngine.Object.FindObjectOfType<TerrainElement>();
 			Assert.Equal(hit, te.hitBehaviour);
 			LowShotAt(s, te.transform.position);
-			s.Run("wait 1");
+			s.Run("wait 2");
 			if (hit == TerrainElement.HitBehaviour.STUN)
 				Assert.True(te.animation.isPlaying);
 			else

@@ -122,8 +122,7 @@ namespace Tests
 			Assert.EndsWith("/adserver/images/ad_1.png", AdsManager.adsTextures[0].name);
 			Assert.EndsWith("/adserver/images/ad_2.png", AdsManager.adsTextures[1].name);
 
-			GameManager.Instance.CurrentLevel = 2;
-			session.Run("load Lvl_002", "wait 8");
+			session.Run("load Lvl_002", "wait 2", "tap PlayButton", "wait 6");
 			Assert.True(GameManager.Instance.levelMgr.LevelStarted);
 			Renderer board = GameObject.Find("AdBoardLeft").renderer;
 			Texture first = board.material.mainTexture;
@@ -169,7 +168,7 @@ namespace Tests
 			// On this network the game server's host name leads to a relay that passes the server's answers on with their hash changed
 			TcpListener relay = new TcpListener(IPAddress.Parse("127.0.0.2"), 80);
 			relay.Start();
-			Task relaying = Task.Run(() => Relay(relay));
+			Task.Run(() => Relay(relay));
 			string printed;
 			try
 			{
