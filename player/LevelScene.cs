@@ -151,6 +151,11 @@ namespace Player
 			foreach (GoalKeeperBehavior k in UnityEngine.Object.FindObjectsOfType<GoalKeeperBehavior>())
 				o.AppendLine("keeper: " + k.name + " " + k.Mode + " at " + At(k.transform.position) + " scale " + Num(k.transform.localScale.x)
 					+ (k.GetComponentsInChildren<DuendeSprite>().Length > 0 ? " children " + k.GetComponentsInChildren<DuendeSprite>().Length : ""));
+			if (lm.kickers[4] != null)
+				o.AppendLine("kicker 5: " + lm.kickers[4].name);
+			foreach (ElementsManager em in lm.elementsManagers)
+				if (em != null && em.terrainElement != null)
+					o.AppendLine("terrain: " + em.terrainElement.name);
 			GameObject goal = GameObject.FindGameObjectWithTag("Porteria");
 			if (goal != null)
 				o.AppendLine("goal: at " + At(goal.transform.position) + " width " + Num(goal.transform.localScale.x));
@@ -165,6 +170,13 @@ namespace Player
 			foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
 				if (t.gameObject.layer == LayerMask.NameToLayer("Escupitajo"))
 					o.AppendLine("spit: at " + At(t.position));
+			foreach (ElementsManager em in lm.elementsManagers)
+				if (em != null && (em.isTodoDespejado || em.bOnPause))
+					o.AppendLine("elements: " + (em.isTodoDespejado ? "cleared" : "frozen"));
+			if (lm.pwUpIcon != null && lm.pwUpIcon.goSpriteContainer.activeSelf)
+				o.AppendLine("icon: " + lm.pwUpIcon.sprite.spriteName + ", time left " + Num(lm.pwUpIcon.timeSprite.fillAmount));
+			if (Camera.main.GetComponent<ShakeCamera>().Shaking)
+				o.AppendLine("camera: shaking");
 			if (lm.isWindy)
 				o.AppendLine("wind: " + (lm.windDir > 0 ? "right" : "left"));
 			if (lm.timerStopped)

@@ -259,8 +259,8 @@ namespace Player
 			gk.WalkingSpeed = 1.5f;
 			gk.MaxDistanceX = 2f;
 			gk.MaxDistanceY = 1.2f;
-			gk.JumpSpeed = 6f;
-			gk.JumpDelay = 0.1f;
+			gk.JumpSpeed = 8f;
+			gk.JumpDelay = 0f;
 			gk.Gravity = 6f;
 			gk.Friction = 1f;
 			gk.idleVoice = (AudioVoiceLibrary.Voices)Enum.Parse(typeof(AudioVoiceLibrary.Voices), voice + "_Idle");
@@ -291,7 +291,11 @@ namespace Player
 		{
 			SpriteSheetAnimation s = Sheet(go, "Keeper", keeperAnims);
 			foreach (AnimationDefinition a in s.Animations)
+			{
 				a.Mode = Array.IndexOf(keeperLoops, a.Name) >= 0 ? SpriteAnimMode.Loop : SpriteAnimMode.Clamp;
+				if (a.Name.StartsWith("Idle_Jump"))
+					a.EndFrame = 1;
+			}
 			return s;
 		}
 

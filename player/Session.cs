@@ -248,6 +248,7 @@ namespace Player
 					output.AppendLine("medal: " + lm.BestMedalAchieved);
 				if (lm.currentKicker != null)
 					output.AppendLine("kicker: " + lm.currentKicker.lanzador);
+				LevelScene.Show(output);
 			}
 			foreach (AdsManager ads in UnityEngine.Object.FindObjectsOfType<AdsManager>())
 				foreach (GameObject board in ads.adsObjects)
