@@ -423,7 +423,7 @@ namespace Player
 			sc.PauseRegion = s.ui.PauseRegion;
 			sc.scoreStates = new GameObject[] { Go("Won", g), Go("Lost", g) };
 			LoadButton("NextButton", sc.scoreStates[0], 150, -150, s.loading, "LoadNextLevel");
-			Button("OvertimeButton", sc.scoreStates[1], 150, -150, s.levelObject, "Overtime");
+			s.ui.OvertimeButton = Button("OvertimeButton", g, 150, -100, s.levelObject, "Overtime");
 			sc.scoreStates[1].SetActive(false);
 			Button("RematchButton", g, 0, -150, g, "Rematch");
 			LoadButton("HomeButton", g, -150, -150, s.loading, "LoadLevel", GameManager.MAIN_MENU);

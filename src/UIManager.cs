@@ -16,6 +16,7 @@ public class UIManager : MonoBehaviour
 	public FacebookShareLevel facebookShare;
 	private LevelManager levelManager;
 	public UICombo comboLabel;
+	public GameObject OvertimeButton;
 
 	#region Unity
 	
@@ -103,6 +104,7 @@ public class UIManager : MonoBehaviour
 	public void ShowScore(bool showOvertimeButton)
 	{
 		Score.Show();
+		NGUITools.SetActiveSelf(OvertimeButton, showOvertimeButton);
 	}
 
     public void HideMessage()

@@ -221,7 +221,10 @@ namespace Tests
 			Play(s, 25);
 			Fuego fire = null;
 			for (int i = 0; i < 100 && fire == null; i++)
-				fire = s.Run("wait 0.1") == null ? null : UnityEngine.Object.FindObjectOfType<Fuego>();
+			{
+				s.Run("wait 0.1");
+				fire = UnityEngine.Object.FindObjectOfType<Fuego>();
+			}
 			GameObject ball = Lm.currentBall;
 			LowShotAt(s, fire.transform.position);
 			s.Run("wait 1");

@@ -109,6 +109,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NoOvertimeFarFromTheGoalNorAfterAWin()
+		{
+			Session s = NewGame();
+			Play(s, 26, "wait 80");
+			Assert.Null(Session.Find("OvertimeButton"));
+			Play(s, 1);
+			Goals(s, 3);
+			s.Run("wait 60");
+			Assert.Null(Session.Find("OvertimeButton"));
+		}
+
+		[Fact]
 		public void RematchReplaysTheLevel()
 		{
 			Session s = NewGame();
