@@ -252,8 +252,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, maxDistance = 500f;
+		public float pitch = 1f, maxDistance = 500f;
 		public bool loop;
+		private float vol = 1f;
+		public float volume { get { return vol; } set { vol = Mathf.Clamp01(value); } }
 		[NonSerialized] private bool playing, paused;
 		[NonSerialized] private float t;
 		public bool isPlaying { get { return playing && !paused; } }
