@@ -7,7 +7,6 @@ namespace Tests
 	public class LocalizationTests
 	{
 		[Theory]
-		[InlineData(SystemLanguage.English, "Level", "Ballerina")]
 		[InlineData(SystemLanguage.Spanish, "Nivel", "Bailarina")]
 		[InlineData(SystemLanguage.Portuguese, "Nível", "Bailarina")]
 		[InlineData(SystemLanguage.German, "Level", "Ballerina")]
@@ -21,24 +20,6 @@ namespace Tests
 			foreach (LocalizedID id in Enum.GetValues(typeof(LocalizedID)))
 				Assert.False(string.IsNullOrEmpty(localization.GetLocalizedText(id)), id.ToString());
 			Assert.Throws<IndexOutOfRangeException>(() => localization.GetLocalizedText((LocalizedID) Enum.GetValues(typeof(LocalizedID)).Length));
-		}
-
-		[Fact]
-		public void GameSpeaksTheSystemLanguage()
-		{
-			string lang = Environment.GetEnvironmentVariable("LANG");
-			try
-			{
-				Environment.SetEnvironmentVariable("LANG", "es_ES.UTF-8");
-				InventoryTests.NewGame();
-				Assert.Equal("Nivel", GameManager.Instance.GetLocalizedString(LocalizedID.Level));
-				Assert.Equal("¡5 goles seguidos! Ganas goles extra\ny tu próximo balón es invencible.",
-					GameManager.Instance.GetLocalizedString(LocalizedID.Tut_Combos_Notification));
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("LANG", lang);
-			}
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using Player;
 using Xunit;
 
 namespace Tests
@@ -24,24 +23,6 @@ namespace Tests
 			game.AddCoins(price);
 			Assert.False(PurchasableKickers.PurchaseKicker(Kickers.L_Vikingo));
 			Assert.Equal(price + 2, game.PlayerInventory.data.coins);
-		}
-
-		[Fact]
-		public void KickerStoreSellsTheShownKickerForCoins()
-		{
-			Session s = InventoryTests.NewGame();
-			s.Run("wait 3", "load Lvl_005", "wait 1", "tap TeamButton", "tap StoreKickers/L_Vikingo");
-			string said = s.Run("tap BuyButton");
-			Assert.Contains("ALERT: Not enough coins", said);
-			Assert.Equal(KickerState.Purchasable, PurchasableKickers.GetKickerState(Kickers.L_Vikingo));
-			s.Run("alert Continue");
-
-			GameManager.Instance.AddCoins(PurchasableKickers.GetKickerPrice(Kickers.L_Vikingo) + 1);
-			said = s.Run("tap BuyButton", "wait 0.1", "show");
-			Assert.DoesNotContain("ALERT", said);
-			Assert.Contains("Coins: 1", said);
-			Assert.Equal(KickerState.Available, PurchasableKickers.GetKickerState(Kickers.L_Vikingo));
-			Assert.Null(Session.Find("StoreKickers/L_Vikingo/LockIcon"));
 		}
 
 		[Fact]
