@@ -7,24 +7,6 @@ using static Player.Prefabs;
 namespace Player
 {
 	/// <summary>
-	/// Sends a message to a target when clicked, as the UI toolkit's button-message component set in the editor does.
-	/// </summary>
-	public class ButtonMessage : MonoBehaviour
-	{
-		public GameObject target;
-		public string functionName;
-		public string argument;
-
-		void OnClick()
-		{
-			if (argument != null)
-				target.SendMessage(functionName, argument);
-			else
-				target.SendMessage(functionName);
-		}
-	}
-
-	/// <summary>
 	/// Builds the level scenes "Lvl_001".."Lvl_030" as their scene files would: the field and goal, the level's goalkeeper,
 	/// terrain elements and power-ups, the game's managers and the level's UI, with the settings of LevelTable.
 	/// </summary>
@@ -261,7 +243,7 @@ namespace Player
 
 		static void Message(GameObject button, GameObject target, string function, string argument = null)
 		{
-			ButtonMessage m = button.AddComponent<ButtonMessage>();
+			UIButtonMessage m = button.AddComponent<UIButtonMessage>();
 			m.target = target;
 			m.functionName = function;
 			m.argument = argument;

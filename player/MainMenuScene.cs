@@ -220,6 +220,7 @@ namespace Player
 			LoadLevelButton llb = b.AddComponent<LoadLevelButton>();
 			UIButtonActivate show = b.AddComponent<UIButtonActivate>();
 			show.target = preview;
+			b.AddComponent<UIDragPanelContents>();
 			llb.nextLevel = "";
 			llb.special = LevelTable.Get(level).special;
 			llb.specialButton = special;
@@ -271,7 +272,7 @@ namespace Player
 
 		static void Msg(GameObject button, GameObject target, string function)
 		{
-			ButtonMessage m = button.AddComponent<ButtonMessage>();
+			UIButtonMessage m = button.AddComponent<UIButtonMessage>();
 			m.target = target;
 			m.functionName = function;
 		}
@@ -304,7 +305,9 @@ namespace Player
 			if (sb != null)
 			{
 				int page = sb.GetCurrentPage();
-				o.AppendLine("page: " + (page + 1) + "/" + sb.RadioButtons.Length);
+				int dot = System.Array.FindIndex(sb.RadioButtons, d => d.localScale == Vector3.one);
+				o.AppendLine("page: " + (page + 1) + "/" + sb.RadioButtons.Length + ", dot " + (dot + 1) + ", arrows "
+					+ (sb.ButtonLeft.alpha < 1f ? "dim" : "lit") + "/" + (sb.ButtonRight.alpha < 1f ? "dim" : "lit"));
 				foreach (LoadLevelButton b in Object.FindObjectsOfType<LoadLevelButton>())
 				{
 					int level;

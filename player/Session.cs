@@ -247,7 +247,10 @@ namespace Player
 				if (lm.LevelFinished)
 					output.AppendLine("medal: " + lm.BestMedalAchieved);
 				if (lm.currentKicker != null)
-					output.AppendLine("kicker: " + lm.currentKicker.lanzador);
+				{
+					Texture outfit = lm.currentKicker.renderer.material.mainTexture;
+					output.AppendLine("kicker: " + lm.currentKicker.lanzador + ", texture " + (outfit != null ? outfit.name : "-"));
+				}
 				LevelScene.Show(output);
 			}
 			foreach (AdsManager ads in UnityEngine.Object.FindObjectsOfType<AdsManager>())

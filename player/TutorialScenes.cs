@@ -6,40 +6,6 @@ using L = LocalizedID;
 namespace Player
 {
 	/// <summary>
-	/// The tutorial's message box touch handler, as the scene's touch delegate does: a tap on the box (its collider on) plays it
-	/// out and tells the UI; the box's tween tells the tutorial when the box is in, and, after a tap, when it is out
-	/// (a box that went out by itself, as the combo notification does, is put away).
-	/// </summary>
-	public class TutorialMessageBox : MonoBehaviour
-	{
-		public TutorialManager tutorial;
-		public UIManager ui;
-		bool tapped;
-
-		void OnClick()
-		{
-			if (!collider.enabled)
-				return;
-			tapped = true;
-			GetComponent<TweenPosition>().Toggle();
-			ui.HideMessage();
-		}
-
-		public void Finished(UITweener tween)
-		{
-			if (tween.isForward)
-				tutorial.ShowedMessage();
-			else if (tapped)
-			{
-				tapped = false;
-				tutorial.HiddenMessage();
-			}
-			else
-				gameObject.SetActive(false);
-		}
-	}
-
-	/// <summary>
 	/// The tutorial scenes "Tutorial_Ball", "Tutorial_Store" and "Tutorial_PwUps": the level of that tutorial with its
 	/// TutorialSettings (steps, messages, skips, one kicker or not, keeper or not); the message box every level holds;
 	/// the special level's slot machine.
@@ -105,7 +71,7 @@ namespace Player
 			tw.to = new Vector3(0, 120, 0);
 			tw.duration = 0.3f;
 			tw.enabled = false;
-			TutorialMessageBox mb = box.AddComponent<TutorialMessageBox>();
+			TouchScreenDelegate mb = box.AddComponent<TouchScreenDelegate>();
 			mb.tutorial = tm;
 			mb.ui = s.ui;
 			tw.onFinished = mb.Finished;
@@ -113,7 +79,7 @@ namespace Player
 			GameObject skip = tm.skipButtonObj = Go("SkipButton", box, 220, -60, 0);
 			Box(skip, new Vector3(100, 40, 1), Vector3.zero, true);
 			skip.AddComponent<UISprite>().spriteName = "SkipButton";
-			ButtonMessage m = skip.AddComponent<ButtonMessage>();
+			UIButtonMessage m = skip.AddComponent<UIButtonMessage>();
 			m.target = tm.gameObject;
 			m.functionName = "SkipTutorialStep";
 			skip.AddComponent<UIButtonActivate>().target = skip;

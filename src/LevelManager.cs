@@ -744,6 +744,9 @@ public class LevelManager : MonoBehaviour
         tripleBallStartTime = Time.time;
         float startTime = Time.time;
         this.tripleBallActive = true;
+        Payaso clown = this.currentKicker as Payaso;
+        if (clown != null)
+            clown.tripleBallWasActive = true; // the power-up goes on after the Clown leaves
 
         if (tutorialMgr == null)
         {
@@ -751,6 +754,11 @@ public class LevelManager : MonoBehaviour
             if (tripleBallStartTime - startTime < 0.1f && this.currentKicker.lanzador != Kickers.L_Payaso)
             {
                 this.tripleBallActive = false;
+            }
+            else if (tripleBallStartTime - startTime < 0.1f)
+            {
+                // the Clown keeps his triple ball and leaves it off for the next kickers
+                ((Payaso)this.currentKicker).tripleBallWasActive = false;
             }
         }
     }

@@ -97,8 +97,8 @@ public class LoadLevelButton : MonoBehaviour {
 					if(retryLevel){
 						GameManager.Instance.LoadingPreview.LoadLevel(Application.loadedLevelName);
 					} else {
-						GameManager.Instance.LoadingPreview.LoadLevel(nextLevel);
 						GameManager.Instance.CurrentLevel = levelID;
+						GameManager.Instance.LoadingPreview.LoadLevel(nextLevel);
 					}	
 				}
 			}else{

@@ -151,8 +151,8 @@ public class ScrollButton : MonoBehaviour {
 	void OnDragFinished(){
 		for(int i = 0; i<PanelList.Length; i++){
 			if(PanelList[i] == Center.centeredObject){
-				currentID = i/30;
-				ShowRadioButton(i);
+				currentID = i/5;
+				ShowRadioButton(currentID);
 			}
 		}
 	}

@@ -118,6 +118,25 @@ namespace Tests
 			Assert.Equal(3, All<Ball>().Count(b => !b.rigidbody.isKinematic));
 		}
 
+		[Fact]
+		public void ClownShootsThreeBallsAndTheTriplePowerUpEndsForTheOthers()
+		{
+			Session s = PlayWith(Kickers.L_Payaso, 1, "swipe 0 0", "wait 0.9");
+			Assert.Equal(3, All<Ball>().Count(b => !b.rigidbody.isKinematic));
+			s.Run("wait 4");
+			UnityEngine.Object.FindObjectOfType<PowerUpManager>().SpawnPwUp((int)PowerUpType.TRIPLE_BALON - 1);
+			All<PowerUpTrigger>().First(t => t.type == PowerUpType.TRIPLE_BALON).transform.position = new Vector3(0, 1.3f, 0);
+			s.Run("swipe 0 0", "wait 2");
+			Assert.True(Lm.tripleBallActive);
+			s.Run("tap Slot1", "wait 11");
+			Assert.Equal(Kickers.L_Payaso, Lm.currentKicker.lanzador);
+			Assert.True(Lm.tripleBallActive);
+			s.Run("tap Slot2", "wait 1");
+			Assert.NotEqual(Kickers.L_Payaso, Lm.currentKicker.lanzador);
+			s.Run("swipe 0 0", "wait 0.9");
+			Assert.Equal(1, All<Ball>().Count(b => !b.rigidbody.isKinematic));
+		}
+
 		[Theory]
 		[InlineData(Kickers.L_Vikingo, 0.3f)]
 		[InlineData(Kickers.L_Ninja, 0.15f)]

@@ -84,12 +84,28 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ScrollButtonsPageTheLevels()
+		public void LevelButtonChoosesTheTutorialOfItsOwnLevel()
 		{
 			Session s = Start(out _);
-			Assert.Contains("page: 2/6\nlevel 6:", s.Run("tap Btn_Play", "tap Btn_Next", "show"));
+			Game.UnlockLevel(2);
+			Game.UnlockLevel(3);
+			Game.CurrentLevel = 3;
+			s.Run("tap Btn_Play", "tap 1", "wait 1");
+			Assert.Equal("Lvl_001", Application.loadedLevelName);
+			s.Run("load MainMenu", "wait 3", "tap Btn_Play", "tap 3", "wait 1");
+			Assert.Equal("Tutorial_Store", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void ScrollButtonsAndDragsPageTheLevels()
+		{
+			Session s = Start(out _);
+			Assert.Contains("page: 2/6, dot 2, arrows lit/lit\nlevel 6:", s.Run("tap Btn_Play", "tap Btn_Next", "show"));
 			Assert.Contains("page: 3/6", s.Run("tap Btn_Next", "show"));
 			Assert.Contains("page: 2/6", s.Run("tap Btn_Prev", "show"));
+			Assert.Contains("page: 1/6, dot 1, arrows dim/lit", s.Run("drag 1 6", "show"));
+			Assert.Contains("page: 4/6, dot 4, arrows lit/lit", s.Run("drag 16 1", "show"));
+			Assert.Equal("MainMenu", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -146,9 +162,9 @@ namespace Tests
 		{
 			Session s = Start(out _);
 			Game.PlayerInventory.data.outFits[(int)OutfitType.Red] = (int)OutfitState.Available;
-			PurchasableOutfits.ChangeSelectedOutfit(OutfitType.Red);
-			s.Run("load Lvl_002", "wait 1", "tap PlayButton", "wait 5");
-			Assert.Equal("Red_004x004", Game.levelMgr.currentKicker.renderer.material.mainTexture.name);
+			s.Run("tap Btn_Outfits", "tap Red", "tap Btn_Select", "tap Btn_Back");
+			string shown = s.Run("load Lvl_002", "wait 1", "tap PlayButton", "wait 5", "show");
+			Assert.Contains("kicker: L_Standard_1, texture Red_004x004\n", shown);
 		}
 
 		[Fact]

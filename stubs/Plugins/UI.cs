@@ -321,6 +321,22 @@ public class UIButtonActivate : MonoBehaviour
 	}
 }
 
+/// <summary>Sends a message, with its argument when one is set, to a target when clicked.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+	public string argument;
+
+	void OnClick()
+	{
+		if (argument != null)
+			target.SendMessage(functionName, argument);
+		else
+			target.SendMessage(functionName);
+	}
+}
+
 /// <summary>A panel whose content moves with drags along the scale axes; it reports each finished drag.</summary>
 public class UIDraggablePanel : MonoBehaviour
 {
@@ -330,18 +346,53 @@ public class UIDraggablePanel : MonoBehaviour
 	public Vector3 currentMomentum = Vector3.zero;
 	public OnDragFinishedDelegate onDragFinished;
 
-	void OnDrag(Vector2 delta)
+	/// <summary>Moves the content with the finger: the screen delta is taken into the panel's parent space through the UI camera.</summary>
+	public void Drag(Vector2 delta)
 	{
-		Vector3 move = new Vector3(delta.x * scale.x, delta.y * scale.y, 0f);
+		Vector3 move = new Vector3(delta.x, delta.y, 0f);
+		Camera cam = UICamera.currentCamera;
+		if (cam != null && transform.parent != null) {
+			Vector3 from = cam.WorldToScreenPoint(transform.position);
+			move = transform.parent.InverseTransformPoint(cam.ScreenToWorldPoint(from + move))
+				- transform.parent.InverseTransformPoint(cam.ScreenToWorldPoint(from));
+		}
+		move = new Vector3(move.x * scale.x, move.y * scale.y, 0f);
 		currentMomentum = move;
 		transform.localPosition = transform.localPosition + move;
 	}
 
-	void OnPress(bool pressed)
+	public void Press(bool pressed)
 	{
 		if (pressed) return;
 		currentMomentum = Vector3.zero;
 		if (onDragFinished != null) onDragFinished();
+	}
+
+	void OnDrag(Vector2 delta) { Drag(delta); }
+
+	void OnPress(bool pressed) { Press(pressed); }
+}
+
+/// <summary>Hands the presses and drags on a piece of a draggable panel's content to that panel (the one above it when none is set).</summary>
+public class UIDragPanelContents : MonoBehaviour
+{
+	public UIDraggablePanel draggablePanel;
+
+	UIDraggablePanel Panel()
+	{
+		for (Transform t = transform; t != null && draggablePanel == null; t = t.parent)
+			draggablePanel = t.GetComponent<UIDraggablePanel>();
+		return draggablePanel;
+	}
+
+	void OnPress(bool pressed)
+	{
+		if (enabled && Panel() != null) draggablePanel.Press(pressed);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (enabled && Panel() != null) draggablePanel.Drag(delta);
 	}
 }
 
