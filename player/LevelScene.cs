@@ -399,11 +399,12 @@ namespace Player
 				sc.successMedals[m].SetActive(false);
 			}
 			sc.resultLabels = new UILabel[0];
-			sc.totalCoins = Label("Coins", g, 0, 20);
-			sc.bonusCoins = Label("BonusCoins", g, 80, 20, "x2");
-			sc.bonusCoins.enabled = false;
 			sc.PauseRegion = s.ui.PauseRegion;
 			sc.scoreStates = new GameObject[] { Go("Won", g), Go("Lost", g) };
+			// the coins earned show only in the won state
+			sc.totalCoins = Label("Coins", sc.scoreStates[0], 0, 20);
+			sc.bonusCoins = Label("BonusCoins", sc.scoreStates[0], 80, 20, "x2");
+			sc.bonusCoins.enabled = false;
 			LoadButton("NextButton", sc.scoreStates[0], 150, -150, s.loading, "LoadNextLevel");
 			s.ui.OvertimeButton = Button("OvertimeButton", g, 150, -100, s.levelObject, "Overtime");
 			sc.scoreStates[1].SetActive(false);

@@ -27,6 +27,8 @@ namespace Player
 					t.bOnlyOneKicker = true;
 					t.bWithGoalKeeper = false;
 					s.input.goVirtualHand.SetActive(true);
+					// the hand's drag of 124 pixels aims 24 degrees, into the goal
+					s.input.maxDragDistance = 300;
 					break;
 				case "Tutorial_Store":
 					s = LevelScene.BuildLevel(3);

@@ -164,7 +164,8 @@ namespace Tests
 			LowShotAt(s, Keeper.transform.position);
 			s.Run("wait 1.5");
 			float x = Keeper.transform.position.x;
-			s.Run("swipe 100 0", "wait 1");
+			s.Run("wait 1", "swipe 100 0", "wait 1");
+			Assert.False(Lm.currentBall.rigidbody.isKinematic);
 			Assert.Equal(x, Keeper.transform.position.x, 3);
 		}
 

@@ -104,7 +104,9 @@ namespace Tests
 			Assert.True(Lm.LevelTime > 9.9f);
 			s.Run("swipe 0 0", "wait 2");
 			Assert.Equal(1, Lm.GoalCount);
-			Assert.Contains("medal: FAIL", s.Run("wait 9", "show"));
+			string shown = s.Run("wait 9", "show");
+			Assert.Contains("medal: FAIL", shown);
+			Assert.DoesNotContain("Coins:", shown);
 			Assert.Equal(0, Lm.LevelTime);
 		}
 

@@ -50,14 +50,15 @@ namespace Tests
 			Tap(s, LocalizedID.Tut_Ball_Direction);
 			s.Run("wait 1");
 			Assert.Equal("handTutorialDown", Lm.inputMgr.goVirtualHand.GetComponentInChildren<UISprite>().spriteName);
-			s.Run("wait 7", "swipe 0 0", "wait 3");
+			s.Run("wait 7");
+			Assert.Equal(1, Lm.GoalCount);
 			Assert.Null(Message());
 			Assert.True(Lm.inputMgr.bLockHeight);
-			s.Run("swipe 100 0", "wait 4");
+			s.Run("swipe 250 0", "wait 4");
 			Tap(s, LocalizedID.Tut_Ball_Dir_Fail);
 			s.Run("swipe 0 0", "wait 3");
 			Tap(s, LocalizedID.Tut_Ball_Height);
-			s.Run("swipe 0 112", "wait 4");
+			s.Run("swipe 0 300", "wait 4");
 			Tap(s, LocalizedID.Tut_Ball_Hgt_Fail);
 			s.Run("swipe 0 20", "wait 3");
 			Assert.Equal(Text(LocalizedID.Tut_Combos), Message());
