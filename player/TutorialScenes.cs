@@ -27,7 +27,7 @@ namespace Player
 					t.bOnlyOneKicker = true;
 					t.bWithGoalKeeper = false;
 					s.input.goVirtualHand.SetActive(true);
-					// the hand's drag of 124 pixels aims 24 degrees, into the goal
+					// the hand's drag of 124 pixels aims about 25 degrees, into the goal
 					s.input.maxDragDistance = 300;
 					break;
 				case "Tutorial_Store":
