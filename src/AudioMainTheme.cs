@@ -10,6 +10,7 @@ public class AudioMainTheme : MonoBehaviour {
         
         // If we already have an instance we destroy the object. Else we mark it to be preserved during loads.
         if (objs.Length > 1) {
+            if (objs[0] == gameObject) { objs[0] = objs[1]; objs[1] = gameObject; }
             for (int i = objs.Length - 1; i > 0; --i)
             {
                 GameObject go = objs[i];

@@ -139,6 +139,7 @@ public class Ball : MonoBehaviour
         if (c.collider.CompareTag("Fuego"))
         {
             spawnParticle(destroyByFireFX, gameObject.transform.position);
+            HandleMissedShot();
             gameObject.SetActive(false);
             Destroy(gameObject);
         }

@@ -7,6 +7,7 @@ public class BallGroup
 	private List<Ball> _ballList;
 	private int _iBallsAdded;
 	private int _iBallsScored;
+	private float _fAddedTime;
 
 	public BallGroup( LevelManager lm )
 	{
@@ -31,6 +32,7 @@ public class BallGroup
 			if ( bScored )
 			{
 				_iBallsScored++;
+				_fAddedTime = addedTime;
 			}
 			_iBallsAdded--;
 
@@ -41,10 +43,10 @@ public class BallGroup
 					return _levelMgr.OnBallFinished( false );
 				} else
 				{ // add time from powerups if needed
-					if ( addedTime > 0f )
+					if ( _fAddedTime > 0f )
 					{
-						_levelMgr.LevelTime += addedTime;
-						_levelMgr.FeedbackSecondsAdded( Mathf.RoundToInt(addedTime) );
+						_levelMgr.LevelTime += _fAddedTime;
+						_levelMgr.FeedbackSecondsAdded( Mathf.RoundToInt(_fAddedTime) );
 					}
 					return _levelMgr.OnBallFinished( true );
 				}

@@ -88,7 +88,7 @@ public class Duende : GoalKeeperBehavior
 
 		for (int i = 0; i < sprites.Length; i++) {
 			if (sprites [i] != null) {
-				sprites [i].Play (anim, callBack, inmediate);
+				sprites [i].Play (anim, i == 0 ? callBack : null, inmediate);
 			}
 		}
 
@@ -114,7 +114,7 @@ public class Duende : GoalKeeperBehavior
 		currentFriction = Friction;
 
 		int sign = Random.Range (-1, 1);
-		walkingDirection = (int)Mathf.Sign (sign);
+		SetWalkingDirection ((int)Mathf.Sign (sign));
 
 		if (Mode == GkModes.RANDOM)
 			GetRandomDestination ();

@@ -4,6 +4,7 @@ public class Esqueleto : KickerBehavior {
 
 	GoalKeeperBehavior goalKeeper;
 	Vector3 originalScale;
+	bool shrunk;
 
 	protected override void Start ()
 	{
@@ -29,6 +30,7 @@ public class Esqueleto : KickerBehavior {
 				}
 			}
 		}
+		shrunk = true;
 
 	}
 
@@ -39,6 +41,10 @@ public class Esqueleto : KickerBehavior {
 		if (goalKeeper != null) {
 			goalKeeper.transform.localScale = originalScale;
 		}
+
+		if (!shrunk)
+			return;
+		shrunk = false;
 
 		for (int i = 0; i < GameManager.Instance.levelMgr.elementsManagers.Length; i++) {
 			if (GameManager.Instance.levelMgr.elementsManagers [i] != null) {

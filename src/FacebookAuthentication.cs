@@ -36,6 +36,7 @@ public class FacebookAuthentication : MonoBehaviour
 				}
 				else//LOGOUT!
 				{
+					EtceteraAndroidManager.alertButtonClickedEvent -= OnButtonClick;
 					EtceteraAndroidManager.alertButtonClickedEvent += OnButtonClick;
 				
 					// fire away!

@@ -139,7 +139,7 @@ public class GoalKeeperBehavior : MonoBehaviour {
 
         currentFriction = Friction;
         int dir = UnityEngine.Random.Range(-1, +1);
-        walkingDirection = (int)Mathf.Sign(dir);
+        SetWalkingDirection((int)Mathf.Sign(dir));
         if(Mode == GkModes.RANDOM)
         {
             GetRandomDestination();
@@ -348,7 +348,7 @@ public class GoalKeeperBehavior : MonoBehaviour {
     protected void GetRandomDestination()
     {
         int dir = UnityEngine.Random.Range(-1, +1);
-        walkingDirection = (int)Mathf.Sign(dir);
+        SetWalkingDirection((int)Mathf.Sign(dir));
         float limitX = 0;
         if(walkingDirection > 0)
         {

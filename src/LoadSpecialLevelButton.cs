@@ -14,8 +14,8 @@ public class LoadSpecialLevelButton : MonoBehaviour {
 
 	void Awake(){
 		// Replaces GameManager's LoadingPreview with whichever active LoadingWindow is found
-		// first.
-		GameManager.Instance.LoadingPreview = FindObjectOfType(typeof(LoadingWindow)) as LoadingWindow;
+		// first, and keeps it when none is active.
+		GameManager.Instance.LoadingPreview = (FindObjectOfType(typeof(LoadingWindow)) as LoadingWindow) ?? GameManager.Instance.LoadingPreview;
 	}
 
 	// Use this for initialization

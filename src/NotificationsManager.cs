@@ -18,6 +18,7 @@ public class NotificationsManager
 	
 	// Schedule all notifications
 	public static void ScheduleNotifications() {
+		CancelScheduledNotifications();
 		// Schedule remember notification
 		AddScheduledNotification(NotificationType.REMEMBER, GameManager.Instance.GetLocalizedString(LocalizedID.Notification_Remember), REMEMBER_DELAY);
 		// If it is not the last day of the month, we schedule a doubleBought notification at the end of the month
@@ -54,7 +55,6 @@ public class NotificationsManager
 	}
 
 	public static void AddScheduledNotification(NotificationType actionType, string alertBody, long delayedSeconds) {
-		CancelScheduledNotifications();
 		EtceteraAndroid.scheduleNotification( delayedSeconds, "Kick-O's", alertBody, alertBody, ((int)actionType).ToString(), NOTIFICATION_ID );
 		Debug.Log("Added notification: " + actionType + ". Will be fired: " + DateTime.Now.AddSeconds(delayedSeconds));
 		Debug.Log("Message: " + alertBody);

@@ -31,7 +31,7 @@ public class OpenStoreCoins : MonoBehaviour {
                 if (panelFrom != null) panelFrom.enabled = true;
                 InAppPurchase.Initialize();
             }
-            else if (!storeCoins.enabled)
+            else if (storeCoins == null || !storeCoins.enabled)
             {
                 EtceteraAndroid.showAlert(GameManager.Instance.GetLocalizedString(LocalizedID.Store),
                                           GameManager.Instance.GetLocalizedString(LocalizedID.NotInternetConnection),

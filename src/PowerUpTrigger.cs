@@ -95,7 +95,7 @@ public class PowerUpTrigger : MonoBehaviour
 	void PositionInGoal()
 	{
 		GameObject goal = GameObject.FindGameObjectWithTag( "Goal" );
-		Vector3 posG = goal.transform.position + goal.collider.bounds.center;
+		Vector3 posG = goal.collider.bounds.center;
 		Vector3 posTrigger = transform.position;
 		posTrigger.x = UnityEngine.Random.Range( posG.x - goal.collider.bounds.extents.x + 0.25f, posG.x + goal.collider.bounds.extents.x - 0.25f );
 		posTrigger.y = UnityEngine.Random.Range( posG.y - goal.collider.bounds.extents.y + 0.25f, posG.y + goal.collider.bounds.extents.y - 0.25f );

@@ -67,7 +67,7 @@ public class ScrollButton : MonoBehaviour {
 		if(currentID + 1 < RadioButtons.Length){
 			currentID ++;
 			ShowRadioButton(currentID);
-			Center.RecenterTo(currentID*5%30 + 2);
+			Center.RecenterTo(currentID*5%30 + (currentID != 5 ? 2 : 3));
 		}
 	}
 	
@@ -94,7 +94,7 @@ public class ScrollButton : MonoBehaviour {
 		}	
 		
 		ShowRadioButton(currentID);
-		Center.RecenterTo(currentID*5%30 + 3);
+		Center.RecenterTo(currentID*5%30 + (currentID != 5 ? 2 : 3));
 	}
 	
 	public int GetCurrentPage(){

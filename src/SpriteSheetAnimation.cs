@@ -59,16 +59,16 @@ public class SpriteSheetAnimation : MonoBehaviour
 
         mesh = GetComponent<MeshFilter>().mesh;
 
+        atlasesCols = new int[AtlasList.Length];
+        atlasesRows = new int[AtlasList.Length];
+        SetAtlasesColsAndRows();
+
         if (UseFirstAnimOnAwake)
         {
             Play(Animations[0].Name, null, true);
         }
 
         ChangeOriginalLocalPosition(transform.localPosition);
-
-        atlasesCols = new int[AtlasList.Length];
-        atlasesRows = new int[AtlasList.Length];
-        SetAtlasesColsAndRows();
     }
 
     public void SetAtlasesColsAndRows() {

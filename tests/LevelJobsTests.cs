@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -88,9 +89,17 @@ namespace Tests
 		[InlineData(Kickers.L_Skeleton, 0.707f)]
 		public void SumoAndSkeletonResizeTheKeeper(Kickers kicker, float scale)
 		{
-			PlayWith(kicker, 5, "wait 0.1");
+			Session s = PlayWith(kicker, 5, "wait 0.1");
 			Assert.Equal(scale, Keeper.transform.localScale.y, 3);
 			Assert.Equal(kicker == Kickers.L_Skeleton, Lm.elementsManagers[0].panda);
+			if (kicker != Kickers.L_Skeleton)
+				return;
+			// a Skeleton taken away before its Start leaves the sizes as they are
+			s.Run("wait 2");
+			Transform element = Lm.elementsManagers[0].terrainElements.First(e => e != null).transform;
+			Vector3 size = element.localScale;
+			((GameObject)UnityEngine.Object.Instantiate(Lm.kickers[0])).SetActive(false);
+			Assert.Equal(size, element.localScale);
 		}
 
 		[Fact]
@@ -238,7 +247,9 @@ namespace Tests
 		public void DemonFireBurnsTheBall()
 		{
 			Session s = NewGame();
-			Play(s, 25);
+			Play(s, 25, "tap Slot2");
+			FieldInfo inARow = typeof(LevelManager).GetField("_goalsInARow", BindingFlags.NonPublic | BindingFlags.Instance);
+			inARow.SetValue(Lm, 4);
 			Fuego fire = null;
 			for (int i = 0; i < 100 && fire == null; i++)
 			{
@@ -246,10 +257,13 @@ namespace Tests
 				fire = UnityEngine.Object.FindObjectOfType<Fuego>();
 			}
 			GameObject ball = Lm.currentBall;
+			s.Run("tap p_Despejado");
 			LowShotAt(s, fire.transform.position);
 			s.Run("wait 1");
 			Assert.True(ball == null);
 			Assert.Equal(0, Lm.GoalCount);
+			// the burnt ball was a miss: it ends the goals in a row
+			Assert.Equal(0, inARow.GetValue(Lm));
 		}
 
 		[Fact]
@@ -278,6 +292,29 @@ namespace Tests
 			Session s = NewGame();
 			Play(s, 19, "wait 10.5");
 			Assert.NotEqual(0f, GameObject.FindGameObjectWithTag("Porteria").transform.position.x);
+			// score power-ups stand in the moved goal
+			Bounds goal = GameObject.FindGameObjectWithTag("Goal").collider.bounds;
+			for (int i = 0; i < 5; i++)
+				UnityEngine.Object.FindObjectOfType<PowerUpManager>().SpawnPwUp((int)PowerUpType.SUMA3 - 1);
+			s.Run("wait 0.1");
+			PowerUpTrigger[] score = All<PowerUpTrigger>().Where(p => p.type == PowerUpType.SUMA3).ToArray();
+			Assert.True(score.Length >= 5);
+			Assert.All(score, p => Assert.InRange(p.transform.position.x, goal.center.x - goal.extents.x, goal.center.x + goal.extents.x));
+		}
+
+		[Fact]
+		public void SpriteSheetPlaysItsFirstAnimationInItsAtlasOnAwake()
+		{
+			NewGame();
+			GameObject go = new GameObject("Sheet");
+			go.SetActive(false);
+			SpriteSheetAnimation sheet = Prefabs.Sheet(go, "Keeper", "Idle");
+			sheet.AtlasList = new[] { new Material(Shader.Find("Unlit/Transparent")) };
+			sheet.AtlasList[0].mainTexture = Prefabs.Tex("Atlas_008x002");
+			sheet.UseFirstAnimOnAwake = true;
+			go.SetActive(true);
+			Assert.Equal(8, sheet.sheetCols);
+			Assert.Equal(2, sheet.sheetRows);
 		}
 
 		// The first terrain element: where it is every 0.1 s for that long

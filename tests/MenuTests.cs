@@ -105,6 +105,9 @@ namespace Tests
 			Assert.Contains("page: 2/6", s.Run("tap Btn_Prev", "show"));
 			Assert.Contains("page: 1/6, dot 1, arrows dim/lit", s.Run("drag 1 6", "show"));
 			Assert.Contains("page: 4/6, dot 4, arrows lit/lit", s.Run("drag 16 1", "show"));
+			// the last page recenters on its fourth level, 29
+			Assert.Contains("page: 6/6, dot 6, arrows lit/dim", s.Run("tap Btn_Next", "tap Btn_Next", "show"));
+			Assert.Equal("29", UnityEngine.Object.FindObjectOfType<ScrollButton>().Center.centeredObject.name);
 			Assert.Equal("MainMenu", Application.loadedLevelName);
 		}
 
@@ -243,6 +246,8 @@ namespace Tests
 			Assert.Contains("Added notification: REMEMBER", started);
 			bool lastDay = DateTime.Now.AddDays(1).Day == 1;
 			Assert.Equal(!lastDay, started.Contains("Added notification: DOUBLE_BOUGHT_COINS"));
+			// the second notification does not cancel the first
+			Assert.DoesNotContain("Cancel All", started.Substring(started.IndexOf("Added notification: REMEMBER")));
 			Assert.Equal(lastDay, NotificationsManager.doubleBoughtCoins);
 			string back = s.Run("background", "wait 1");
 			Assert.Contains("Clearing Received Notifications", back);
