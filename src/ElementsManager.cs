@@ -40,7 +40,7 @@ public class ElementsManager : MonoBehaviour {
 		// Reset de los estados
 		isTodoDespejado = false;
 		cantanteRock = false;
-        panda = false;
+        esqueleto = false;
 		
 	}
 	
@@ -145,7 +145,7 @@ public class ElementsManager : MonoBehaviour {
 				terrainElements[i].instantiateTime = Time.time;
 				terrainElements[i].SetManager(this);			// El elemento necesita acceso a sus datos del Manager
 				terrainElements[i].SetInvincibleBallInteractionMode( _bInvincibleBallInteractionMode );
-                if (panda) terrainElements[i].transform.localScale *= SCALE_COEFF;
+                if (esqueleto) terrainElements[i].transform.localScale *= SCALE_COEFF;
 			}
 		}
 		
@@ -240,6 +240,6 @@ public class ElementsManager : MonoBehaviour {
     public bool isFrozen { get; set; }
     public TerrainElement[] terrainElements { get; set; }
     public bool cantanteRock { get; set; }
-    public bool panda{ get; set; }
+    public bool esqueleto{ get; set; }
     /***************************************************/
 }

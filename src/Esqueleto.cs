@@ -22,7 +22,7 @@ public class Esqueleto : KickerBehavior {
 
 		for (int i = 0; i < GameManager.Instance.levelMgr.elementsManagers.Length; i++) {
 
-			GameManager.Instance.levelMgr.elementsManagers [i].panda = true;
+			GameManager.Instance.levelMgr.elementsManagers [i].esqueleto = true;
 
 			for (int k = 0; k < GameManager.Instance.levelMgr.elementsManagers [i].terrainElements.Length; k++) {
 				if (GameManager.Instance.levelMgr.elementsManagers [i].terrainElements [k] != null) {
@@ -49,7 +49,7 @@ public class Esqueleto : KickerBehavior {
 		for (int i = 0; i < GameManager.Instance.levelMgr.elementsManagers.Length; i++) {
 			if (GameManager.Instance.levelMgr.elementsManagers [i] != null) {
 				
-				GameManager.Instance.levelMgr.elementsManagers [i].panda = false;
+				GameManager.Instance.levelMgr.elementsManagers [i].esqueleto = false;
 
 				for (int k = 0; k < GameManager.Instance.levelMgr.elementsManagers [i].terrainElements.Length; k++) {
 					if (GameManager.Instance.levelMgr.elementsManagers [i].terrainElements [k] != null) {

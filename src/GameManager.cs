@@ -454,8 +454,8 @@ public sealed class GameManager {
 		musicEnabled = PlayerPrefs.GetInt("musicEnabled", 1) == 1;
 
 		// Play the main theme
-		GameObject[] goFXs = GameObject.FindGameObjectsWithTag("MainTheme");
-		goFXs[0].GetComponent<AudioSource>().enabled = true;
+		GameObject[] mainThemes = GameObject.FindGameObjectsWithTag("MainTheme");
+		mainThemes[0].GetComponent<AudioSource>().enabled = true;
 	}
 
 	public bool EffectsEnabled {

@@ -532,11 +532,11 @@ public class GoalKeeperBehavior : MonoBehaviour {
     private void ParabolicJump()
     {
         Vector3 localPos = transform.localPosition;
-        float fracComplete = Time.time - jumpStartTime;
-        localPos.y = parabolaStartPosY + (parabolaStartVel * fracComplete) + (gravity * fracComplete * fracComplete) * 0.5f;
+        float elapsed = Time.time - jumpStartTime;
+        localPos.y = parabolaStartPosY + (parabolaStartVel * elapsed) + (gravity * elapsed * elapsed) * 0.5f;
 
         int dir = (parabolaVertexX < parabolaStartPosX) ? 1 : -1;
-        if (fracComplete > parabolaTime)
+        if (elapsed > parabolaTime)
         {
             //assume simmetrical parabola
             dir *= -1;
@@ -664,18 +664,18 @@ public class GoalKeeperBehavior : MonoBehaviour {
         if (IsTargetWithinGoalKeep())
         {
             //update sprite rotation 
-            Vector3 angle = spriteAnimator.transform.localScale;
+            Vector3 scale = spriteAnimator.transform.localScale;
             if (localTargetPos.x < transform.localPosition.x)
             {
-                angle.x = -Mathf.Abs(angle.x);
+                scale.x = -Mathf.Abs(scale.x);
                 walkingDirection = -1;
             }
             else
             {
-                angle.x = Mathf.Abs(angle.x);
+                scale.x = Mathf.Abs(scale.x);
                 walkingDirection = 1;
             }
-            spriteAnimator.transform.localScale = angle;
+            spriteAnimator.transform.localScale = scale;
 
             SetState(GkStates.JUMPING);
         }

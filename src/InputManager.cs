@@ -250,10 +250,10 @@ public partial class InputManager : MonoBehaviour {
     }
 
 
-    public void UpdateArrowPitchFromHeightBar(float x) {
+    public void UpdateArrowPitchFromHeightBar(float height) {
         if (arrow != null) {
             Vector3 euler = arrow.eulerAngles;
-            euler.x = 300 + ((1-x) * 60);
+            euler.x = 300 + ((1-height) * 60);
             arrow.eulerAngles = euler;
         }
     }

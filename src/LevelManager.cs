@@ -313,10 +313,10 @@ public class LevelManager : MonoBehaviour
         entornosTerrenoPaths[3] = "Prefabs/Environment Settings/Ice";
         entornosTerrenoPaths[4] = "Prefabs/Environment Settings/Standard";
 
-        GameObject pfb2 = Resources.Load(entornosTerrenoPaths[(int)GameManager.Instance.SlotSetting]) as GameObject;
-        GameObject sp2 = Instantiate(pfb2) as GameObject;
-        sp2.transform.parent = envSetting.transform;
-        sp2.transform.localPosition = new Vector3(0, 0, 0);
+        GameObject envPrefab = Resources.Load(entornosTerrenoPaths[(int)GameManager.Instance.SlotSetting]) as GameObject;
+        GameObject envInstance = Instantiate(envPrefab) as GameObject;
+        envInstance.transform.parent = envSetting.transform;
+        envInstance.transform.localPosition = new Vector3(0, 0, 0);
 
         elementsManagers[0].terrainElement = Resources.Load(elementosTerrenoPaths[(int)GameManager.Instance.SlotEnvTypes[0]]) as GameObject;
         elementsManagers[1].terrainElement = Resources.Load(elementosTerrenoPaths[(int)GameManager.Instance.SlotEnvTypes[1]]) as GameObject;

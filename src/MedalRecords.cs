@@ -17,16 +17,16 @@ public class MedalRecords : MonoBehaviour
 
     private void OnEnable()
     {
-        int recordIndex = 0;
+        int medalRecord = 0;
 
         for (int i = 0; i < aRecordCount.Length; ++i)
             aRecordCount[i] = 0;
 
         for (int i = 1; i <= GameManager.Instance.GetLastUnlockedLevel(); ++i)
         {
-            recordIndex = Mathf.Min(3, GameManager.Instance.GetLevelMedalRecord(i));
+            medalRecord = Mathf.Min(3, GameManager.Instance.GetLevelMedalRecord(i));
 
-            for (int j = 0; j < recordIndex; ++j)
+            for (int j = 0; j < medalRecord; ++j)
                 aRecordCount[j]++;
         }
 

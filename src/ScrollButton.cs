@@ -101,14 +101,14 @@ public class ScrollButton : MonoBehaviour {
 		float current_x = draggablePanel.gameObject.transform.localPosition.x;
 		
 		int id = 0;
-		// This local delta shadows the field. Starting at int.MaxValue lets page 0 win first, and
+		// Starting at int.MaxValue lets page 0 win first, and
 		// a later page replaces it only when strictly closer. For example, x = -700 gives page 1
 		// at distance 22.
-		float delta = int.MaxValue;
+		float closestDistance = int.MaxValue;
 		
 		for(int i = 0; i<pageXpos.Length; i++){
-			if(Mathf.Abs(Mathf.Abs(current_x) - Mathf.Abs(pageXpos[i])) < delta ){
-				delta= Mathf.Abs(Mathf.Abs(current_x) - Mathf.Abs(pageXpos[i]));
+			if(Mathf.Abs(Mathf.Abs(current_x) - Mathf.Abs(pageXpos[i])) < closestDistance ){
+				closestDistance= Mathf.Abs(Mathf.Abs(current_x) - Mathf.Abs(pageXpos[i]));
 				id = i;
 			}
 		}

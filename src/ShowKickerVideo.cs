@@ -37,13 +37,13 @@ public class ShowKickerVideo : MonoBehaviour {
 	/// Ten cycles of 0.2 s up to 1.1 scale and 0.2 s back, four seconds in total.
 	/// </summary>
 	IEnumerator WarningPress(){
-		float minScale = 1.1f;
+		float pulseScale = 1.1f;
 		float time = 0.2f;
 		int ntimes = 10;
 		
 		int i=0;
 		while(i < ntimes){
-			TweenScale.Begin(gameObject,time,new Vector3(minScale,minScale,minScale));
+			TweenScale.Begin(gameObject,time,new Vector3(pulseScale,pulseScale,pulseScale));
 			yield return new WaitForSeconds(time);
 			TweenScale.Begin(gameObject,time,new Vector3(1f,1f,1f));
 			yield return new WaitForSeconds(time);

@@ -62,14 +62,14 @@ public class StoreCoinsManager : MonoBehaviour
 
 	IEnumerator IncrementMoney(int coins)
 	{
-		int currentScore = 0;
+		int addedCoins = 0;
 		float sleepTime = 0.02f;
 		int increment =  coins / 15;
 		int beforeCoins = int.Parse(totalCoins.text);
 		AudioSource coinsFX = GameManager.Instance.AudioManager.Play(GameManager.Instance.AudioManager.GetSFX(23), Vector3.zero, true);
-		while (currentScore + increment < coins)
+		while (addedCoins + increment < coins)
 		{
-			currentScore += increment;
+			addedCoins += increment;
 			totalCoins.text = (int.Parse(totalCoins.text) + increment).ToString ();	
 			yield return new WaitForSeconds(sleepTime);
 		}

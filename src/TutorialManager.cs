@@ -285,9 +285,9 @@ public class TutorialManager : MonoBehaviour
 
     public void SkipTutorialStep()
     {
-        int iTempI = skipToSteps[iCurrState];
+        int iSkipSteps = skipToSteps[iCurrState];
 
-        for (int i = 1; i < iTempI; i++)
+        for (int i = 1; i < iSkipSteps; i++)
         {
             if (i >= eStates.Length)
                 break;
@@ -430,12 +430,12 @@ public class TutorialManager : MonoBehaviour
     IEnumerator PermanentSpriteTweenScale(GameObject goSprite) {
         NGUITools.SetActiveSelf(levelMgr.uiManager.PauseRegion, true);
         goAnimatedSprite = goSprite;
-        float minScale = 1.2f;
+        float pulseScale = 1.2f;
         float time = 0.2f;
 
         while (true)
         {
-            TweenScale.Begin(goSprite, time, new Vector3(minScale, minScale, minScale));
+            TweenScale.Begin(goSprite, time, new Vector3(pulseScale, pulseScale, pulseScale));
             yield return new WaitForSeconds(time);
             TweenScale.Begin(goSprite, time, Vector3.one);
             yield return new WaitForSeconds(time);

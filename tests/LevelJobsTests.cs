@@ -91,7 +91,7 @@ namespace Tests
 		{
 			Session s = PlayWith(kicker, 5, "wait 0.1");
 			Assert.Equal(scale, Keeper.transform.localScale.y, 3);
-			Assert.Equal(kicker == Kickers.L_Skeleton, Lm.elementsManagers[0].panda);
+			Assert.Equal(kicker == Kickers.L_Skeleton, Lm.elementsManagers[0].esqueleto);
 			if (kicker != Kickers.L_Skeleton)
 				return;
 			// a Skeleton taken away before its Start leaves the sizes as they are
