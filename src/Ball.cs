@@ -111,7 +111,7 @@ public class Ball : MonoBehaviour
                     StartCoroutine(ResetBall());
                     
                     StartCoroutine(GameManager.Instance.levelMgr.uiManager.PlayGoalAnimation());
-                    GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(7), Vector3.zero, false);
+                    GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX((int)AudioFXLibrary.SFX.Gol), Vector3.zero, false);
                 }
             }
             else if (c.CompareTag("TerrainElement"))
@@ -124,7 +124,7 @@ public class Ball : MonoBehaviour
 
                 if (ran % 3 == 0)
                 {
-                    int idx = AudioLibrary.GetRandomClipIndex(24, 26);
+                    int idx = AudioLibrary.GetRandomClipIndex((int)AudioFXLibrary.SFX.OutBounds_Laught, (int)AudioFXLibrary.SFX.OutBounds_Noo);
                     GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(idx), transform.position, false);
                 }
             }
@@ -133,7 +133,7 @@ public class Ball : MonoBehaviour
 
     void OnCollisionEnter(Collision c)
     {
-        int idx = AudioLibrary.GetRandomClipIndex(0, 2);
+        int idx = AudioLibrary.GetRandomClipIndex((int)AudioFXLibrary.SFX.BallHit_01, (int)AudioFXLibrary.SFX.BallHit_03);
         GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(idx), transform.position, false);
 
         if (c.collider.CompareTag("Fuego"))

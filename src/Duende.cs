@@ -5,7 +5,7 @@ public class Duende : GoalKeeperBehavior
 
 	// Sprites
 	public GameObject DuendeSpritePrefab;
-	private SpriteSheetAnimation[] sprites = new SpriteSheetAnimation[5];
+	private SpriteSheetAnimation[] sprites = new SpriteSheetAnimation[MAX_COUNT];
 
 	// Control Spawn Time
 	public float lastSpawnTime{ get; set;}
@@ -206,7 +206,7 @@ public class Duende : GoalKeeperBehavior
 			pos.y = defaultPosition.y;
 			transform.localPosition = pos;
 
-			GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(3), transform.position, false);
+			GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX((int)AudioFXLibrary.SFX.GolpeSuelo1), transform.position, false);
 
 			if (isSideJump) {
 				AnimateSprites ("Grounded", null, true);

@@ -12,7 +12,7 @@ public class Esqueleto : KickerBehavior {
 		base.Start ();
 
 		// 70% size of original
-		float newScale = 0.707f;
+		float newScale = ElementsManager.SCALE_COEFF;
 
 		goalKeeper = GameManager.Instance.levelMgr.inputMgr.goalKeeper;
 		originalScale = goalKeeper.transform.localScale;

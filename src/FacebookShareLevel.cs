@@ -83,7 +83,7 @@ public class FacebookShareLevel : MonoBehaviour
 			else
 				strMessage = GameManager.Instance.GetLocalizedString(LocalizedID.Facebook_Gold_Achieve_2);
 
-            kicker_text = GameManager.Instance.GetLocalizedString((LocalizedID)(31 + (int)kicker_achieved));
+            kicker_text = GameManager.Instance.GetLocalizedString(LocalizedID.Kicker_Chica_Pollo + (int)kicker_achieved);
 		}
 		else if (medal_achieved == Medals.GOLD)
 		{

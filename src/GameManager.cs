@@ -517,9 +517,9 @@ public sealed class GameManager {
 			PurchasableKickers.ChangeKickerState(Kickers.L_Standard_3, KickerState.Available);
 			PurchasableKickers.ChangeKickerState(Kickers.L_Standard_4, KickerState.Available);
 
-			GameManager.Instance.PlayerInventory.data.powerUps[5] = 2;
-			GameManager.Instance.PlayerInventory.data.powerUps[3] = 2;
-			GameManager.Instance.PlayerInventory.data.powerUps[4] = 2;
+			GameManager.Instance.PlayerInventory.data.powerUps[(int)PowerUpType.DESPEJADO] = 2;
+			GameManager.Instance.PlayerInventory.data.powerUps[(int)PowerUpType.PARABOLA] = 2;
+			GameManager.Instance.PlayerInventory.data.powerUps[(int)PowerUpType.CONGELACION] = 2;
 			GameManager.Instance.SaveData();
 		}
 	}

@@ -271,7 +271,7 @@ public class GoalKeeperBehavior : MonoBehaviour {
                 newPos.y = defaultPosition.y;
                 transform.localPosition = newPos;
 
-                GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(3), transform.position, false);
+                GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX((int)AudioFXLibrary.SFX.GolpeSuelo1), transform.position, false);
                 if (isSideJump)
                 {
                     spriteAnimator.Play("Grounded");

@@ -212,7 +212,7 @@ public partial class InputManager : MonoBehaviour {
 						levelManager.SingleBall(ball, arrow.forward, shotStrength);
 					}
 					
-					int sound = AudioLibrary.GetRandomClipIndex(5, 6);
+					int sound = AudioLibrary.GetRandomClipIndex((int)AudioFXLibrary.SFX.Disparo1, (int)AudioFXLibrary.SFX.Disparo2);
 					levelManager.audioManager.Play(levelManager.audioManager.GetSFX(sound), 
 							        				ball.transform.position, false);
 					if (goalKeeper != null) goalKeeper.BallKicked();

@@ -425,14 +425,14 @@ public class LevelManager : MonoBehaviour
         for (int i = countDown; i > 0; i-- )
         {
             anm.Stop();
-            audioManager.Play(audioManager.GetSFX(27),Vector3.zero, false);
+            audioManager.Play(audioManager.GetSFX((int)AudioFXLibrary.SFX.Countdown_n),Vector3.zero, false);
             uiManager.CountDownLabel.text = i.ToString();
             anm.Play();
 
             if (i == 1)
             {
                 yield return new WaitForSeconds(0.5f);
-                audioManager.Play(audioManager.GetSFX(21), Vector3.zero, false);
+                audioManager.Play(audioManager.GetSFX((int)AudioFXLibrary.SFX.RefereeWhistle), Vector3.zero, false);
             }
             else yield return new WaitForSeconds(1f);
         }
@@ -473,7 +473,7 @@ public class LevelManager : MonoBehaviour
         LevelTime = 0;
         inputMgr.gameObject.SetActive(false);
 
-        audioManager.Play(audioManager.GetSFX(21), Vector3.zero, false);
+        audioManager.Play(audioManager.GetSFX((int)AudioFXLibrary.SFX.RefereeWhistle), Vector3.zero, false);
 
         bestMedalAchieved = Medals.FAIL;
         for (int i = 0; i < medals.Length; i++)
@@ -487,7 +487,7 @@ public class LevelManager : MonoBehaviour
         if (bestMedalAchieved != Medals.FAIL)
         {
             levelWon = true;
-            audioManager.Play(audioManager.GetSFX(4), Vector3.zero, false);
+            audioManager.Play(audioManager.GetSFX((int)AudioFXLibrary.SFX.Aplausos), Vector3.zero, false);
             GameManager.Instance.UnlockLevel(GameManager.Instance.CurrentLevel + 1);
             int coinsToAdd = NotificationsManager.doubleGoalsCoins ? goalCount * 2 : goalCount;
             GameManager.Instance.AddCoins(coinsToAdd);
@@ -510,7 +510,7 @@ public class LevelManager : MonoBehaviour
         else
         {
             levelWon = false;
-            audioManager.Play(audioManager.GetSFX(19), Vector3.zero, false);
+            audioManager.Play(audioManager.GetSFX((int)AudioFXLibrary.SFX.LevelLose), Vector3.zero, false);
         }
 
         bool showExtraTime = false;

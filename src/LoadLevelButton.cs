@@ -191,7 +191,7 @@ public class LoadLevelButton : MonoBehaviour {
 		// Example with last unlocked level 5: level 3 gets standard colours, level 8 is locked,
 		// and level 5 gets last-level colours with Medals[4]. When the last unlocked level is 30,
 		// every button is standard.
-		if(lastlvlUnlocked > level || lastlvlUnlocked == 30){
+		if(lastlvlUnlocked > level || lastlvlUnlocked == GameManager.MAX_LEVELS){
 			foreGround.color = fStandardLevelColor;
 			backGround.color = bStandardLevelColor;
 			EnableLevelLoading(true);

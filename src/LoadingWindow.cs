@@ -61,7 +61,7 @@ public class LoadingWindow : UIWindow {
 
             // Example: CurrentLevel 7 becomes 8 and loads "Lvl_008". At 30 the player returns to
             // "MainMenu".
-            if (GameManager.Instance.CurrentLevel < 30)
+            if (GameManager.Instance.CurrentLevel < GameManager.MAX_LEVELS)
             {
                 GameManager.Instance.CurrentLevel++;
                 levelToLoad = "Lvl_" + GameManager.Instance.CurrentLevel.ToString("000");                

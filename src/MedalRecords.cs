@@ -24,7 +24,7 @@ public class MedalRecords : MonoBehaviour
 
         for (int i = 1; i <= GameManager.Instance.GetLastUnlockedLevel(); ++i)
         {
-            medalRecord = Mathf.Min(3, GameManager.Instance.GetLevelMedalRecord(i));
+            medalRecord = Mathf.Min((int)Medals.GOLD, GameManager.Instance.GetLevelMedalRecord(i));
 
             for (int j = 0; j < medalRecord; ++j)
                 aRecordCount[j]++;

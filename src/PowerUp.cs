@@ -152,7 +152,7 @@ public class PowerUpManager : MonoBehaviour
 	
 	public float Despejado()
 	{
-        GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(10), Vector3.zero, false);
+        GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX((int)AudioFXLibrary.SFX.Explosion), Vector3.zero, false);
 
         Camera mainCamera = Camera.main;
         mainCamera.GetComponent<ShakeCamera>().DoShake();

@@ -42,7 +42,7 @@ public class PowerUpTrigger : MonoBehaviour
 		if ( !hit )
 		{
 			hit = true;
-			GameManager.Instance.levelMgr.audioManager.Play( GameManager.Instance.levelMgr.audioManager.GetSFX( 15 ), Vector3.zero, false, 0.5f );
+			GameManager.Instance.levelMgr.audioManager.Play( GameManager.Instance.levelMgr.audioManager.GetSFX( (int)AudioFXLibrary.SFX.PowerUpHit ), Vector3.zero, false, 0.5f );
 
 			if ( type == PowerUpType.CONGELACION || type == PowerUpType.DESPEJADO || type == PowerUpType.PARABOLA )
 			{					

@@ -141,7 +141,7 @@ public class ScoreScreen : UIWindow
         AudioSource coinsFX = null;
 
         if (this.levelManager.GoalCount > 0)
-            coinsFX = GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX(23), Vector3.zero, true);
+            coinsFX = GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX((int)AudioFXLibrary.SFX.Coin), Vector3.zero, true);
 
         while (currentScore < (NotificationsManager.doubleGoalsCoins ? levelManager.GoalCount * 2 : levelManager.GoalCount))
         {

@@ -66,7 +66,7 @@ public class StoreCoinsManager : MonoBehaviour
 		float sleepTime = 0.02f;
 		int increment =  coins / 15;
 		int beforeCoins = int.Parse(totalCoins.text);
-		AudioSource coinsFX = GameManager.Instance.AudioManager.Play(GameManager.Instance.AudioManager.GetSFX(23), Vector3.zero, true);
+		AudioSource coinsFX = GameManager.Instance.AudioManager.Play(GameManager.Instance.AudioManager.GetSFX((int)AudioFXLibrary.SFX.Coin), Vector3.zero, true);
 		while (addedCoins + increment < coins)
 		{
 			addedCoins += increment;
