@@ -13,8 +13,7 @@ public class AudioMainTheme : MonoBehaviour {
             if (objs[0] == gameObject) { objs[0] = objs[1]; objs[1] = gameObject; }
             for (int i = objs.Length - 1; i > 0; --i)
             {
-                GameObject go = objs[i];
-                DestroyObject(go);
+                DestroyObject(objs[i]);
             }
         }
         else

@@ -149,9 +149,7 @@ public class AudioManager : MonoBehaviour {
 
     private GameObject CreateAudioObject(string clipName)
     {
-        GameObject result = new GameObject("Audio: " + clipName);
-
-        return result;
+        return new GameObject("Audio: " + clipName);
     }
 
     private AudioSource AttachAudioSource(ref GameObject go, AudioClip clip, bool bLoop, float volume)

@@ -76,7 +76,7 @@ public class Ball : MonoBehaviour
         {
 			if (levelMgr.isWindy)
 			{
-				rigidbody.AddForce(Vector3.right * (float)levelMgr.windDir * levelMgr.windForce * Time.deltaTime);
+				rigidbody.AddForce(Vector3.right * levelMgr.windDir * levelMgr.windForce * Time.deltaTime);
 			}
 
 			if (rigidbody.velocity.z < MIN_VEL)

@@ -70,7 +70,7 @@ public class ElementsManager : MonoBehaviour {
 
 				// Actualizar todos los elementos
 				for (int n = 0; n < terrainElements.Length; n++) {
-					if ((terrainElements[n]   != null) && (terrainElements[n] != null)) {
+					if (terrainElements[n] != null) {
 						terrainElements[n].UpdateElement ();
 					}
 				}
@@ -160,13 +160,11 @@ public class ElementsManager : MonoBehaviour {
         float sizeX = areaSize.x * 0.5f;
         float sizeY = areaSize.y * 0.5f;
 		float sizeZ = areaSize.z * 0.5f;
-		float z  = Random.Range( areaCenter.z - sizeZ,  areaCenter.z + sizeZ);
-        pos.z = z;  
+		pos.z = Random.Range( areaCenter.z - sizeZ,  areaCenter.z + sizeZ);
 
         if (behaviour == TerrainElement.Behaviour.ALTERNATE) {	// varía en x, Y es fija
 
-            float x  = Random.Range( areaCenter.x  - sizeX, areaCenter.x  + sizeX);
-            pos.x = x;
+            pos.x = Random.Range( areaCenter.x  - sizeX, areaCenter.x  + sizeX);
             pos.y = 0;
 
         } else {  // Random

@@ -78,7 +78,7 @@ public class FacebookShareLevel : MonoBehaviour
 		
 		if(achievement)
 		{
-			if((int)UnityEngine.Random.Range((float)0,(float)100) % 2 == 0)
+			if((int)UnityEngine.Random.Range(0f,100f) % 2 == 0)
 				strMessage = GameManager.Instance.GetLocalizedString(LocalizedID.Facebook_Gold_Achieve_1);
 			else
 				strMessage = GameManager.Instance.GetLocalizedString(LocalizedID.Facebook_Gold_Achieve_2);
@@ -87,7 +87,7 @@ public class FacebookShareLevel : MonoBehaviour
 		}
 		else if (medal_achieved == Medals.GOLD)
 		{
-			if((int)UnityEngine.Random.Range((float)0,(float)100) % 2 == 0)
+			if((int)UnityEngine.Random.Range(0f,100f) % 2 == 0)
 				strMessage = GameManager.Instance.GetLocalizedString(LocalizedID.Facebook_Gold_1);
 			else
 				strMessage = GameManager.Instance.GetLocalizedString(LocalizedID.Facebook_Gold_2);

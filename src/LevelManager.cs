@@ -562,14 +562,13 @@ public class LevelManager : MonoBehaviour
 
     private bool MedalAchieved()
     {
-        int medalAchieved = (int)GameManager.Instance.PlayerInventory.data.levelMedals[GameManager.Instance.CurrentLevel - 1];
-        return medalAchieved >= 1;
+        return GameManager.Instance.PlayerInventory.data.levelMedals[GameManager.Instance.CurrentLevel - 1] >= (int)Medals.BRONZE;
     }
     
     private void SaveRecord(Medals m)
     {
-        int oldGoals = (int)GameManager.Instance.PlayerInventory.data.levelGoals[GameManager.Instance.CurrentLevel - 1];
-        int oldMedal = (int)GameManager.Instance.PlayerInventory.data.levelMedals[GameManager.Instance.CurrentLevel - 1];
+        int oldGoals = GameManager.Instance.PlayerInventory.data.levelGoals[GameManager.Instance.CurrentLevel - 1];
+        int oldMedal = GameManager.Instance.PlayerInventory.data.levelMedals[GameManager.Instance.CurrentLevel - 1];
         if (oldGoals < goalCount)
         {
             GameManager.Instance.PlayerInventory.data.levelGoals[GameManager.Instance.CurrentLevel - 1] = goalCount;

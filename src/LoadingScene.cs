@@ -57,7 +57,7 @@ public class LoadingScene : MonoBehaviour
 
         float progress = 0.0f;
         while (lod != null && lod.progress < 0.9f) {
-            progress = (lod.progress / (float)0.9);
+            progress = lod.progress / 0.9f;
             Slider.value = progress;
             yield return null;
         }

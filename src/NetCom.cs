@@ -104,9 +104,7 @@ public class NetCom
 		{
 			WWWForm form = new WWWForm();
 			string strParamsValue = string.Empty;
-			long idUserAuth = NetCom.facebookUserID;
-
-			paramsValues.Insert(0, "iduser", idUserAuth.ToString());
+			paramsValues.Insert(0, "iduser", NetCom.facebookUserID.ToString());
 			foreach(System.Collections.DictionaryEntry paramValue in paramsValues)
 			{
 				string cleanedParam = WWW.EscapeURL(paramValue.Value.ToString());

@@ -107,8 +107,7 @@ public class NotificationsManager
 
 		int daysInMonth = (month == 2 && DateTime.IsLeapYear(DateTime.Now.Year)) ? 29 : monthDays[month];
 		int remainingDays = daysInMonth - day;
-		long remainingSeconds = remainingDays * 24 * 60 * 60;
-		return remainingSeconds;
+		return remainingDays * 24 * 60 * 60;
 	}
 
 	static bool isLastDayOfMonth() {

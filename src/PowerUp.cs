@@ -154,8 +154,7 @@ public class PowerUpManager : MonoBehaviour
 	{
         GameManager.Instance.levelMgr.audioManager.Play(GameManager.Instance.levelMgr.audioManager.GetSFX((int)AudioFXLibrary.SFX.Explosion), Vector3.zero, false);
 
-        Camera mainCamera = Camera.main;
-        mainCamera.GetComponent<ShakeCamera>().DoShake();
+        Camera.main.GetComponent<ShakeCamera>().DoShake();
 		
 		float maxDespejadoTimer = 0.0f;
 		for (int i = 0; i < GameManager.Instance.levelMgr.elementsManagers.Length; i++)

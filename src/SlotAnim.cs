@@ -32,8 +32,8 @@ public class SlotAnim : MonoBehaviour
 	
 	void Start ()
 	{
-		colSize = 1f / (float)numOfCols;
-		rowSize = 1f / (float)numOfRows;
+		colSize = 1f / numOfCols;
+		rowSize = 1f / numOfRows;
 		
 		finished = false;
 		result = -1;
@@ -61,7 +61,7 @@ public class SlotAnim : MonoBehaviour
             int col = rand % numOfCols;
             int row = rand / numOfCols;
 
-            renderer.material.SetTextureOffset("_MainTex", new Vector2((float)col * colSize, 1 - (row + 1) * rowSize));
+            renderer.material.SetTextureOffset("_MainTex", new Vector2(col * colSize, 1 - (row + 1) * rowSize));
 
             if (Time.time < startTime + 5)
 				yield return new WaitForSeconds(0.2f);

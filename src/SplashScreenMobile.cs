@@ -31,7 +31,7 @@ public class SplashScreenMobile : MonoBehaviour
 		while (lod != null && lod.progress < 0.9f)
 		{
 			prev_progress = progress;
-			progress = (lod.progress / (float)0.9);
+			progress = lod.progress / 0.9f;
 			yield return null;
 		}
 		progress = prev_progress;
