@@ -82,8 +82,7 @@ namespace Player
 			s.levelMgr.kickerTypes = new Kickers[] { reward != Kickers.L_NONE ? reward : Kickers.L_Standard_1,
 				Kickers.L_Standard_2, Kickers.L_Standard_3, Kickers.L_Standard_4, Kickers.L_Standard_1 };
 
-			GameObject input = Go("InputManager");
-			s.input = input.AddComponent<InputManager>();
+			s.input = Go("InputManager").AddComponent<InputManager>();
 			GameObject hand = Go("VirtualHand", s.hud);
 			Go("Hand", hand).AddComponent<UISprite>().spriteName = "handTutorialUp";
 			hand.SetActive(false);
@@ -102,8 +101,7 @@ namespace Player
 					em.terrainElement = (GameObject)Resources.Load(ElementPath + settings.element);
 			}
 
-			GameObject pu = Go("PowerUpManager");
-			s.powerUps = pu.AddComponent<PowerUpManager>();
+			s.powerUps = Go("PowerUpManager").AddComponent<PowerUpManager>();
 			s.powerUps.powerUps = new PUPSpawnInfo[PowerUps.Length - 1];
 			for (int p = 1; p < PowerUps.Length; p++)
 				s.powerUps.powerUps[p - 1] = new PUPSpawnInfo { powerUp = PowerUps[p], spawnProbability = 1f };

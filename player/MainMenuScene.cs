@@ -60,8 +60,7 @@ namespace Player
 			MainMenu mm = menu.AddComponent<MainMenu>();
 
 			GameObject home = Go("Home", menu);
-			TweenScale homeTween = home.AddComponent<TweenScale>();
-			homeTween.enabled = false;
+			home.AddComponent<TweenScale>().enabled = false;
 			Label(home, "Coins", "").gameObject.AddComponent<UpdateCoinsAmmount>();
 
 			// Level select, its loading preview and the special level's play button

@@ -207,8 +207,7 @@ namespace Player
 			});
 			DraggableKicker = EngineLoop.MakePrefab(() => {
 				GameObject slot = Go("DraggableKickerPrefab");
-				UIDraggableKicker drag = slot.AddComponent<UIDraggableKicker>();
-				drag.LockIcon = Go("LockIcon", slot);
+				slot.AddComponent<UIDraggableKicker>().LockIcon = Go("LockIcon", slot);
 				Go("Sprite (char10)", Go("DraggableKicker", slot)).AddComponent<UISprite>();
 				return slot;
 			});

@@ -186,7 +186,7 @@ namespace Player
 		public static GameObject Find(string path)
 		{
 			string[] parts = path.Split('/');
-			foreach (GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 			{
 				Transform t = go.transform;
 				int i = parts.Length - 1;

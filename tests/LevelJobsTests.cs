@@ -86,7 +86,7 @@ namespace Tests
 
 		[Theory]
 		[InlineData(Kickers.L_Sumo, 1.414f)]
-		[InlineData(Kickers.L_Skeleton, 0.707f)]
+		[InlineData(Kickers.L_Skeleton, ElementsManager.SCALE_COEFF)]
 		public void SumoAndSkeletonResizeTheKeeper(Kickers kicker, float scale)
 		{
 			Session s = PlayWith(kicker, 5, "wait 0.1");
@@ -420,7 +420,7 @@ namespace Tests
 			s.Run("load Lvl_005", "wait 1", "tap p_Congelado");
 			Assert.Equal(2, stock[(int)PowerUpType.CONGELACION]);
 			string o = s.Run("tap PlayButton", "wait 4.5", "tap p_Congelado", "tap p_Parabola", "tap p_Despejado", "show");
-			Assert.Equal(new[] { 1, 1, 1 }, stock.Skip(3).Take(3));
+			Assert.Equal(new[] { 1, 1, 1 }, stock.Skip((int)PowerUpType.PARABOLA).Take(3));
 			Assert.Contains("p_Congelado/Ammount: 1", o);
 			Assert.True(Lm.parabolaEnabled);
 			Assert.True(Lm.elementsManagers[0].isTodoDespejado);

@@ -81,7 +81,6 @@ namespace Tests
 			Play(s, 1);
 			Goals(s, 3);
 			string o = s.Run("wait 60", "show");
-			File.WriteAllText("/tmp/dbg-end.txt", o);
 			Assert.Contains("medal: BRONZE", o);
 			Assert.Contains("Score: 03", o);
 			Assert.Contains("coins: 3", o);
