@@ -86,7 +86,7 @@ namespace Tests
 
 		[Theory]
 		[InlineData(Kickers.L_Sumo, 1.414f)]
-		[InlineData(Kickers.L_Skeleton, ElementsManager.SCALE_COEFF)]
+		[InlineData(Kickers.L_Skeleton, 0.707f)]
 		public void SumoAndSkeletonResizeTheKeeper(Kickers kicker, float scale)
 		{
 			Session s = PlayWith(kicker, 5, "wait 0.1");
