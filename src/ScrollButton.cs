@@ -101,9 +101,8 @@ public class ScrollButton : MonoBehaviour {
 		float current_x = draggablePanel.gameObject.transform.localPosition.x;
 		
 		int id = 0;
-		// Starting at int.MaxValue lets page 0 win first, and
-		// a later page replaces it only when strictly closer. For example, x = -700 gives page 1
-		// at distance 22.
+		// Starting at int.MaxValue lets page 0 win first, and a later page replaces it only when
+		// strictly closer. For example, x = -700 gives page 1 at distance 22.
 		float closestDistance = int.MaxValue;
 		
 		for(int i = 0; i<pageXpos.Length; i++){
